@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DiceSkin : MonoBehaviour {
+    public Sprite[] DiceSides;
+
+	void Awake() {
+	}
+}

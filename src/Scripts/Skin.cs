@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Skin : MonoBehaviour {
+    public Sprite CardBack;
+    public Sprite[] Cards;
+    public Sprite[] Icons;
+    public Sprite[] Boosts;
+
+	void Awake() {
+    }
+}
