@@ -117,7 +117,7 @@ public class AndroidPlatform : Platform
         string leaderboard_id = "LEADERBOARD_ID_DEFAULT";
 		if (GameControl.Instance.Mode == GameControl.GameMode.JumboDeck) {
 			leaderboard_id = "LEADERBOARD_ID_JUMBO_DECK";
-		} else if (GameControl.Instance.Mode == GameControl.GameMode.Classic) {
+		} else if (GameControl.Instance.Mode == GameControl.GameMode.Boost) {
 			leaderboard_id = "LEADERBOARD_ID_CLASSIC";
 		}
 

@@ -104,7 +104,7 @@ public class iOSPlatform : Platform
         {
             lbKey = "highscoremode2";
         }
-        else if (GameControl.Instance.Mode == GameControl.GameMode.TricksterTrio)
+        else if (GameControl.Instance.Mode == GameControl.GameMode.Boost)
         {
             lbKey = "highscoremode3";
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArabicSupport;
 using UnityEngine.UI;
 using System.Linq;
 

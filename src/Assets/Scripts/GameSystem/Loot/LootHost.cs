@@ -51,7 +51,7 @@ public class LootHost : MonoBehaviour, IActionable
     {
         Renderer.enabled = false;
 
-        yield return GameManager.Instance.HudCalloutHost.GiveToPlayer(this.Loot, null);
+        yield return GameManager.Instance.HudCalloutHost.GiveToPlayer(this.Loot, transform);
 
         if (this.ActionComplete != null)
         {

@@ -137,7 +137,7 @@ public class CalloutHost : MonoBehaviour
 
     public Coroutine GiveToPlayer(Loot loot, Transform source = null)
     {
-        Coroutine result = null;
+        Coroutine result = StartCoroutine(DoGiveToPlayer(loot, source));
 
         return result;
     }

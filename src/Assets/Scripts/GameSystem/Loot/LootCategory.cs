@@ -1,0 +1,7 @@
+/// <summary>
+/// The category of a Loot asset.
+/// </summary>
+public enum LootCategory
+{
+    None
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What a Customizer asset customizes.
+/// </summary>
+public enum CustomizeType
+{
+    Pattern
+}

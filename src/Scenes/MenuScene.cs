@@ -1,0 +1,205 @@
+using UnityEngine;
+using UnityEngine.UI;
+using static SceneParts;
+
+/// <summary>
+/// The Menu scene (build index 0, "MainMenu"), built in code: the persistent managers, then the "Canvas" with
+/// MainMenu and its panels. It holds the objects that the scripts find, get or keep in their fields.
+/// </summary>
+public static class MenuScene
+{
+    public static void Build()
+    {
+        CamerasAndEventSystem();
+        BackgroundNode();
+        BuildCanvas(BuildManagers());
+    }
+
+    private static PlatformSelector BuildManagers()
+    {
+        GameObject themeObject = new GameObject("ThemeManager");
+        foreach (string effect in new[] { "LeafParticles", "SunRayParticles", "FireEmbersParticles", "FogParticles", "ToxicBubbleParticles",
+            "StarParticles", "WaterBubbleParticles", "MagicParticles", "WaterGlintParticles" })
+        {
+            new GameObject(effect, typeof(ParticleSystem)).transform.SetParent(themeObject.transform, false);
+        }
+        new GameObject("LanternLight", typeof(Light), typeof(LanternScript)).transform.SetParent(themeObject.transform, false);
+
+        ThemeManager theme = themeObject.AddComponent<ThemeManager>();
+        theme.CardTextColor = new Color(0.15f, 0.15f, 0.2f);
+        theme.CardSpecialColor = new Color(0.85f, 0.2f, 0.25f);
+        theme.UIAccentColor = Color.cyan;
+        theme.DisabledColor = new Color(0.05f, 0.15f, 0.6f);
+        theme.CoinColor = new Color(1f, 0.8f, 0.2f);
+        theme.OutlineColor = Color.cyan;
+        theme.CardIconBasicColor = new Color(0.3f, 0.3f, 0.35f);
+        theme.MainMenuButtons = new Button[33];
+        theme.GameSceneButtons = new Button[13];
+
+        new GameObject("GameControl", typeof(GameControl));
+        new GameObject("CurrencyManager").AddComponent<CurrencyManager>().TotalUnlockables = GameAssets.Themes.Count;
+        new GameObject("StatManager", typeof(StatManager));
+        new GameObject("SoundEffectsController", typeof(AudioSource)).AddComponent<SoundEffectsController>().SfxClips = GameAssets.SoundClips;
+        new GameObject("MusicManager", typeof(AudioSource), typeof(MusicManager));
+        new GameObject("AdManager", typeof(AdManager));
+
+        PlatformSelector selector = new GameObject("PlatformSelector").AddComponent<PlatformSelector>();
+        selector._steamPlatform = PlatformObject("SteamPlatform", selector.transform);
+        selector._iosPlatform = PlatformObject("iOSPlatform", selector.transform, typeof(iOSPlatform));
+        selector._androidPlatform = PlatformObject("AndroidPlatform", selector.transform, typeof(AndroidPlatform));
+        return selector;
+    }
+
+    private static GameObject PlatformObject(string name, Transform parent, params System.Type[] platform)
+    {
+        GameObject platformObject = new GameObject(name);
+        platformObject.SetActive(false);
+        platformObject.transform.SetParent(parent, false);
+        foreach (System.Type type in platform)
+        {
+            platformObject.AddComponent(type);
+        }
+        return platformObject;
+    }
+
+    private static void BuildCanvas(PlatformSelector platforms)
+    {
+        GameObject canvasObject = Node("Canvas", null, typeof(Canvas), typeof(CanvasScaler));
+        Transform canvas = canvasObject.transform;
+        MainMenu menu = canvasObject.AddComponent<MainMenu>();
+
+        Node("TitleBackPanel", canvas, typeof(Image));
+
+        GameObject coinsPanel = Node("CoinsPanel", canvas, typeof(Image));
+        menu.CoinsText = Label("Text", coinsPanel.transform, "", typeof(Fader));
+        AddTooltip(coinsPanel, "Coins: win them in games, spend them on the prize machine.");
+
+        // Main
+        GameObject main = Node("BottomPanelBack", canvas, typeof(Image));
+        ButtonNode("PlayButton", main.transform, "Play", () => menu.SwitchToMenuState(MainMenu.MenuState.GameModes));
+        Transform row2 = Node("Row2Buttons", main.transform).transform;
+        ButtonNode("Collection", row2, "Collection", () => menu.SwitchToMenuState(MainMenu.MenuState.Collection));
+        menu.ShopButton = ButtonNode("Shop", row2, "Shop", () => menu.SwitchToMenuState(MainMenu.MenuState.CustomAd)).gameObject;
+        Transform row3 = Node("Row3Buttons", main.transform).transform;
+        ButtonNode("TutorialButton", row3, "Tutorial", menu.PlayTutorial);
+        ButtonNode("Options", row3, "Options", () => menu.SwitchToMenuState(MainMenu.MenuState.Settings));
+        ButtonNode("Leaderboards", row3, "Leaderboards", platforms.ShowLeaderboardUI);
+        ButtonNode("MoreButton", row3, "How To Play", () => menu.SwitchToMenuState(MainMenu.MenuState.HowToPlay));
+        menu.GiftButton = ButtonNode("GiftButton", main.transform, "Free Coins!", menu.GiftButtonHandler).gameObject;
+        menu.GiftTimeText = Label("GiftTimeText", main.transform);
+
+        menu.BackPanel = Node("BackPanel", canvas);
+        ButtonNode("BackButton", menu.BackPanel.transform, "Back", () => menu.SwitchToMenuState(MainMenu.MenuState.Main));
+
+        // Modes
+        GameObject modes = Node("GameModesPanel", canvas, typeof(Image));
+        menu.BoostModeButton = ButtonNode("PlayButton_Boost", modes.transform, "Boost", () => menu.SwitchToMenuState(MainMenu.MenuState.BoostSelect));
+        ButtonNode("PlayButton_Hardcore", modes.transform, "Brave", menu.PlayBrave);
+        menu.JumboModeButton = ButtonNode("PlayButton_Jumbo", modes.transform, "Jumbo Deck", menu.PlayJumbo);
+
+        GameObject boost = Node("BoostSelectPanel", canvas, typeof(Image));
+        menu.BoostDescriptionText = Label("DescriptionText", boost.transform, I2.Loc.ScriptLocalization.Get("Boost Selection Descriptions"));
+        menu.BoostButtons = new GameObject[3];
+        string[] prices = { "10", "20", "10" };
+        for (int i = 0; i < 3; i++)
+        {
+            int slot = i + 1;
+            Button boostButton = ButtonNode("BoostButton" + slot, boost.transform, "", () => GameControl.Instance.ToggleBoostOptionActiveState(slot, menu.BoostButtons, menu.BoostDescriptionText));
+            Node("Image", boostButton.transform, typeof(Image), typeof(Fader));
+            GameObject price = Node("PricePanel", boostButton.transform, typeof(Image));
+            Label("PriceText", Node("CoinIconBoost", price.transform, typeof(Image), typeof(Scaler)).transform, prices[i]);
+            menu.BoostButtons[i] = boostButton.gameObject;
+        }
+        ButtonNode("StartBoostModeButton", boost.transform, "Play", menu.PlayBoost);
+        menu.BoostWarningMessagePanel = Node("BoostWarningMessagePanel", boost.transform, typeof(Image));
+        Label("Text", menu.BoostWarningMessagePanel.transform, I2.Loc.ScriptLocalization.Get("No Boost Warning"));
+        ButtonNode("WarningBackButton", menu.BoostWarningMessagePanel.transform, "Back", () => GameControl.Instance.ToggleWarningMessagePanel(menu.BoostWarningMessagePanel, false));
+        menu.BoostWarningMessagePanel.SetActive(false);
+
+        // Collection and prize machine
+        GameObject collection = Node("CollectionPanel", canvas, typeof(Image));
+        menu.CollectionInfoText = Label("CollectionInfoText", collection.transform);
+        Transform list = Node("ScrollList_Pattern", collection.transform).transform;
+        menu.CustomizeButtons = new CustomizeButton[GameAssets.Themes.Count];
+        for (int i = 0; i < GameAssets.Themes.Count; i++)
+        {
+            menu.CustomizeButtons[i] = ThemeButton(GameAssets.Themes[i], list);
+        }
+        ButtonNode("PrizeMachineButton", collection.transform, "Prize Machine", () => menu.SwitchToMenuState(MainMenu.MenuState.PrizeMachine));
+
+        GameObject prizeMachine = Node("PrizeMachinePanel", canvas, typeof(Image));
+        ButtonNode("PrizeButton", prizeMachine.transform, "Win a Page (100 coins)", () => menu.PrizeButtonHandler(false));
+        ButtonNode("VideoPrizeButton", prizeMachine.transform, "Watch a Video for a Free Page", () => AdManager.Instance.ShowRewardedAd());
+        menu.PrizeResultText = Label("PrizeResultText", prizeMachine.transform);
+
+        // Settings
+        GameObject settingsObject = Node("SettingsMenu", canvas, typeof(Image));
+        menu.Settings = settingsObject.AddComponent<SettingsMenu>();
+        Transform settingsButtons = Node("SettingsButtonPanel", settingsObject.transform).transform;
+        ButtonNode("SoundButton", settingsButtons, "Sound", null);
+        ButtonNode("AchievementsButton", settingsButtons, "Achievements", platforms.ShowAchievementsUI);
+        ButtonNode("Languages", settingsButtons, "Languages", null);
+        ButtonNode("Credits", settingsButtons, "Credits", () => menu.SwitchToMenuState(MainMenu.MenuState.Credits));
+        ButtonNode("MessyPilesButton", settingsButtons, "Messy Piles", menu.ToggleMessyPiles);
+        ButtonNode("BackgroundAnimationButton", settingsButtons, "Background Animation", () => ThemeManager.Instance.ToggleBackgroundAnimation());
+        ButtonNode("ResetTutorialButton", settingsButtons, "Reset Tutorial", menu.ResetTutorial);
+        ButtonNode("RestorePurchasesButton", settingsButtons, "Restore Purchases", null);
+        ButtonNode("RateButton", settingsButtons, "Rate", platforms.OpenRateGame);
+        menu.SfxVolumeSlider = Node("SfxSlider", settingsObject.transform).AddComponent<Slider>();
+        menu.SfxVolumeSlider.onValueChanged.AddListener(menu.Settings.OnSfxVolumeChanged);
+        menu.MusicVolumeSlider = Node("MusicSlider", settingsObject.transform).AddComponent<Slider>();
+        menu.MusicVolumeSlider.onValueChanged.AddListener(menu.Settings.OnMusicVolumeChanged);
+        Toggle cameraEffects = Node("CameraEffectsToggle", settingsObject.transform).AddComponent<Toggle>();
+        cameraEffects.isOn = SettingsMenu.UseCameraEffects;
+        cameraEffects.onValueChanged.AddListener(menu.Settings.OnCameraEffectsToggleChanged);
+
+        GameObject languages = Node("LanguagesMenu", canvas, typeof(Image));
+        Transform languageButtons = Node("LanguagesButtonPanel", languages.transform).transform;
+        ButtonNode("Language", languageButtons, "English", null);
+        for (int i = 1; i <= 8; i++)
+        {
+            ButtonNode("Language (" + i + ")", languageButtons, "", null);
+        }
+        languages.SetActive(false);
+
+        // Pages
+        GameObject howToPlay = Node("HowToPlay", canvas, typeof(Image));
+        menu.HowToPlayText = Label("HowToPlayText", howToPlay.transform);
+        Transform howToPlayNavigation = Node("NavigationPanel", howToPlay.transform).transform;
+        ButtonNode("Button1", howToPlayNavigation, "<", () => { GameControl.Instance.GoToPreviousPageHowToPlay(); menu.RefreshPages(); });
+        ButtonNode("Button2", howToPlayNavigation, ">", () => { GameControl.Instance.GoToNextPageHowToPlay(); menu.RefreshPages(); });
+        menu.HowToPlayPageText = Label("PageText", howToPlayNavigation);
+
+        GameObject credits = Node("CreditsPanel", canvas, typeof(Image));
+        menu.CreditsText = Label("CreditsText", credits.transform);
+        Transform creditsNavigation = Node("NavigationPanel", credits.transform).transform;
+        ButtonNode("Button1", creditsNavigation, "<", () => { GameControl.Instance.GoToPreviousPageCredits(); menu.RefreshPages(); });
+        ButtonNode("Button2", creditsNavigation, ">", () => { GameControl.Instance.GoToNextPageCredits(); menu.RefreshPages(); });
+        menu.CreditsPageText = Label("PageText", creditsNavigation);
+
+        GameObject customAd = Node("CustomAdPanel", canvas, typeof(Image));
+        Label("Text", customAd.transform, I2.Loc.ScriptLocalization.Get("Watch Video Description"));
+        ButtonNode("WatchVideoButton", customAd.transform, "Watch a Video", () => AdManager.Instance.ShowRewardedAd());
+
+        menu.Panels = new[] { main, modes, boost, collection, prizeMachine, settingsObject, howToPlay, credits, customAd };
+
+        TooltipWindowNode(canvas);
+    }
+
+    private static CustomizeButton ThemeButton(Customizer theme, Transform list)
+    {
+        GameObject buttonObject = Node(theme.name, list, typeof(Image));
+        Node("BackgroundImage", buttonObject.transform, typeof(Image));
+        Node("BackgroundImage_2", buttonObject.transform, typeof(Image));
+        Node("CardBack", buttonObject.transform, typeof(Image), typeof(Outline), typeof(Scaler));
+        GameObject namePanel = Node("NamePanel", buttonObject.transform, typeof(Image), typeof(Outline));
+        Label("CostText", Node("CostIcon", namePanel.transform, typeof(Image)).transform);
+        Label("NameText", namePanel.transform);
+        Node("Portrait", buttonObject.transform, typeof(Image));
+
+        CustomizeButton customizeButton = buttonObject.AddComponent<CustomizeButton>();
+        customizeButton.CustomizerAsset = theme;
+        buttonObject.AddComponent<Button>().onClick.AddListener(customizeButton.HandleCustomize);
+        return customizeButton;
+    }
+}
