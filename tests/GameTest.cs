@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -14,19 +15,34 @@ public abstract class GameTest : IDisposable
     protected readonly StringWriter Output = new StringWriter();
     protected readonly ConsolePlayer Player;
     protected readonly string DataDir;
+    /// <summary>Every line logged during the test; Errors: the errors and exceptions among them.</summary>
+    protected readonly List<string> Log = new List<string>();
+    protected readonly List<string> Errors = new List<string>();
 
     protected GameTest()
     {
+        Application.logMessageReceived += OnLog;
         DataDir = Directory.CreateTempSubdirectory("game-test-").FullName;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         Engine.Reset();
+        Random.InitState(7);
         Player = new ConsolePlayer(Output);
     }
 
     public void Dispose()
     {
+        Application.logMessageReceived -= OnLog;
         Engine.Reset();
         Directory.Delete(DataDir, true);
+    }
+
+    private void OnLog(string condition, string stackTrace, LogType type)
+    {
+        Log.Add(condition);
+        if (type == LogType.Error || type == LogType.Exception)
+        {
+            Errors.Add(condition + "\n" + stackTrace);
+        }
     }
 
     /// <summary>Loads the Menu and lets it start.</summary>
