@@ -32,8 +32,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject => _selected;
-
         public void SetSelectedGameObject(GameObject selected)
         {
             _selected = selected;

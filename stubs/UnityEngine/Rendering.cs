@@ -152,9 +152,6 @@ namespace UnityEngine
         [SerializeField]
         Rect _rect = new Rect(0f, 0f, 1f, 1f);
 
-        [SerializeField]
-        float _orthographicSize = 5f;
-
         /// <summary>The first active, enabled camera tagged "MainCamera".</summary>
         public static Camera main => World.FindEnabledWithTag<Camera>("MainCamera");
 
@@ -168,12 +165,6 @@ namespace UnityEngine
         {
             get => _rect;
             set => _rect = value;
-        }
-
-        public float orthographicSize
-        {
-            get => _orthographicSize;
-            set => _orthographicSize = value;
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position) =>
@@ -244,9 +235,6 @@ namespace UnityEngine
         [SerializeField]
         AudioClip _clip;
 
-        [SerializeField]
-        bool _loop;
-
         /// <summary>Clamped to 0..1.</summary>
         public float volume
         {
@@ -264,12 +252,6 @@ namespace UnityEngine
         {
             get => _clip;
             set => _clip = value;
-        }
-
-        public bool loop
-        {
-            get => _loop;
-            set => _loop = value;
         }
 
         public bool isPlaying { get; private set; }

@@ -15,8 +15,6 @@ namespace UnityEngine
         /// <summary>The frame step (fixed; Engine.FrameStep once a frame has run).</summary>
         public static float deltaTime { get; private set; }
 
-        public static float unscaledTime => (float)UnscaledTime;
-
         public static float unscaledDeltaTime { get; private set; }
 
         public static float timeScale
@@ -35,8 +33,6 @@ namespace UnityEngine
 
         /// <summary>Unscaled simulated seconds (not the wall clock).</summary>
         public static float realtimeSinceStartup => (float)UnscaledTime;
-
-        public static int frameCount => Engine.FrameCount;
 
         internal static void Advance(float step)
         {

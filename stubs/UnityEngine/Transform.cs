@@ -82,8 +82,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => Children.Count;
-
         public Transform GetChild(int index) => Children[index];
 
         /// <summary>Moves under <paramref name="p"/> (null: a root), last among its children.</summary>
@@ -192,7 +190,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The Transform of UI objects. offsetMin/offsetMax are stored values; sizeDelta = offsetMax - offsetMin
-    /// (setting it keeps their centre); anchoredPosition is the local position's x and y.
+    /// (setting it keeps their centre).
     /// </summary>
     public sealed class RectTransform : Transform
     {
@@ -212,12 +210,6 @@ namespace UnityEngine
                 _offsetMin = centre - value / 2f;
                 _offsetMax = centre + value / 2f;
             }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
         public Vector2 offsetMin

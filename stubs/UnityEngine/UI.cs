@@ -27,19 +27,10 @@ namespace UnityEngine.UI
         [SerializeField]
         Color _color = Color.white;
 
-        [SerializeField]
-        bool _raycastTarget = true;
-
         public virtual Color color
         {
             get => _color;
             set => _color = value;
-        }
-
-        public virtual bool raycastTarget
-        {
-            get => _raycastTarget;
-            set => _raycastTarget = value;
         }
     }
 
@@ -220,19 +211,10 @@ namespace UnityEngine.UI
         [SerializeField]
         Color _effectColor = new Color(0f, 0f, 0f, 0.5f);
 
-        [SerializeField]
-        Vector2 _effectDistance = new Vector2(1f, -1f);
-
         public Color effectColor
         {
             get => _effectColor;
             set => _effectColor = value;
-        }
-
-        public Vector2 effectDistance
-        {
-            get => _effectDistance;
-            set => _effectDistance = value;
         }
     }
 
