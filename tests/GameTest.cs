@@ -25,7 +25,7 @@ public abstract class GameTest : IDisposable
         DataDir = Directory.CreateTempSubdirectory("game-test-").FullName;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         Engine.Reset();
-        Random.InitState(7);
+        UnityEngine.Random.InitState(7);
         Player = new ConsolePlayer(Output);
     }
 

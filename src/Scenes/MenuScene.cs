@@ -36,7 +36,10 @@ public static class MenuScene
         theme.MainMenuButtons = new Button[33];
         theme.GameSceneButtons = new Button[13];
 
-        new GameObject("GameControl", typeof(GameControl));
+        GameControl control = new GameObject("GameControl").AddComponent<GameControl>();
+        control.boostOption1Active = false;
+        control.boostOption2Active = false;
+        control.boostOption3Active = false;
         new GameObject("CurrencyManager").AddComponent<CurrencyManager>().TotalUnlockables = GameAssets.Themes.Count;
         new GameObject("StatManager", typeof(StatManager));
         new GameObject("SoundEffectsController", typeof(AudioSource)).AddComponent<SoundEffectsController>().SfxClips = GameAssets.SoundClips;
@@ -104,7 +107,11 @@ public static class MenuScene
         for (int i = 0; i < 3; i++)
         {
             int slot = i + 1;
-            Button boostButton = ButtonNode("BoostButton" + slot, boost.transform, "", () => GameControl.Instance.ToggleBoostOptionActiveState(slot, menu.BoostButtons, menu.BoostDescriptionText));
+            Button boostButton = ButtonNode("BoostButton" + slot, boost.transform, "", () =>
+            {
+                GameControl.Instance.ToggleBoostOptionActiveState(slot, menu.BoostButtons, menu.BoostDescriptionText);
+                menu.RefreshUI();
+            });
             Node("Image", boostButton.transform, typeof(Image), typeof(Fader));
             GameObject price = Node("PricePanel", boostButton.transform, typeof(Image));
             Label("PriceText", Node("CoinIconBoost", price.transform, typeof(Image), typeof(Scaler)).transform, prices[i]);

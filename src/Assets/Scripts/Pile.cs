@@ -228,7 +228,7 @@ public class Pile : MonoBehaviour
                 Debug.Log("X2! total added " + GameManager.Instance.GameBoard.GetPointsPayoutIfCashedInNow(false, true) + " static: " + GameManager.Instance.GameBoard.BonusStaticPointsInHolding);
                 GameManager.Instance.GameBoard.ChangeBannerText(string.Format(I2.Loc.ScriptLocalization.Get("Point Multiplier Description"), ColorUtility.ToHtmlStringRGBA(ThemeManager.Instance.CoinColor), GameManager.Instance.GameBoard.GetPointsEarnedString()));
                 GameManager.Instance.GameBoard.GameCalloutHost.ShowBigBonusFeedback(this.gameObject.transform, Color.white, "icons/2X_icon_512");
-                GameManager.Instance.GameBoard.AddBonusStaticPointsInHolding(GameManager.Instance.GameBoard.GetPointsPayoutIfCashedInNow());
+                GameManager.Instance.GameBoard.AddBonusStaticPointsInHolding(GameManager.Instance.GameBoard.GetPointsPayoutIfCashedInNow(false));
                 return true;
             case PileBonusType.CoinsSmall:
                 GameManager.Instance.GameBoard.GameCalloutHost.GiveCoinToBank(this.gameObject.transform, 5);

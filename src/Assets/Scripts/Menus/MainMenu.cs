@@ -68,7 +68,6 @@ public class MainMenu : MonoBehaviour
         RefreshCollection();
         CustomizeButtons[CurrencyManager.Instance.ActivePattern].SetAsSelectedOption();
 
-        RefreshUI();
         RefreshStoreUI();
 
         if (GameControl.Instance.MenuPrize)
@@ -107,6 +106,7 @@ public class MainMenu : MonoBehaviour
             RefreshCollection();
         }
         RefreshPages();
+        RefreshUI();
     }
 
     public void RefreshUI()
