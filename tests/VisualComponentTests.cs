@@ -34,4 +34,133 @@ public class VisualComponentTests : GameTest
         Engine.RunSeconds(0.6f);
         Assert.Equal(0f, node.GetComponent<Image>().color.a);
     }
+
+    [Fact]
+    public void ScreenFaderReachesTheColour()
+    {
+        ScreenFader fader = Node(typeof(Image), typeof(ScreenFader)).GetComponent<ScreenFader>();
+
+        fader.FadeTo(Color.red, 0.5f);
+        Engine.RunSeconds(0.6f);
+        Assert.True(fader.Color == Color.red);
+    }
+
+    [Fact]
+    public void SlidingPanelSlidesOffThenDeactivates()
+    {
+        new GameObject("GUI Camera", typeof(Camera));
+        SlidingPanel panel = Node(typeof(SlidingPanel)).GetComponent<SlidingPanel>();
+        panel.StartOpen = true;
+        Engine.Frame();
+
+        panel.SetOpen(false);
+        Engine.RunSeconds(0.15f);
+        Assert.InRange(panel.transform.position.x, 1f, 1009f);
+        Engine.RunSeconds(0.3f);
+        Assert.Equal(1010f, panel.transform.position.x, 2);
+        Assert.False(panel.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LerperAndGlintMoveToTheirEnd()
+    {
+        Lerper lerper = Node(typeof(Lerper)).GetComponent<Lerper>();
+        GlintScript glint = Node(typeof(Image), typeof(Lerper), typeof(GlintScript)).GetComponent<GlintScript>();
+        Image glintImage = glint.GetComponent<Image>();
+        Assert.False(glintImage.enabled);
+
+        lerper.Begin(Lerper.LerpStyle.EaseOut, Vector3.up, Vector3.zero, 4f);
+        glint.Begin(-10f, 15f);
+        Engine.RunSeconds(0.5f);
+        Assert.True(glintImage.enabled);
+        Assert.InRange(glint.transform.position.x, -9.9f, 4.9f);
+        Engine.RunSeconds(0.6f);
+        Assert.True(lerper.transform.position == new Vector3(0f, 4f, 0f));
+        Assert.Equal(5f, glint.transform.position.x, 3);
+    }
+
+    [Fact]
+    public void LanternEyeAndBackgroundAnimateEachFrame()
+    {
+        StartMenu();
+        Light lantern = Node(typeof(Light), typeof(LanternScript)).GetComponent<Light>();
+        Transform eye = Node(typeof(EyeScript)).transform;
+        GameObject node = Node(typeof(SpriteRenderer));
+        Material surface = SceneParts.Node("Surface", node.transform, typeof(MeshRenderer)).GetComponent<Renderer>().material;
+        AnimatedTexture pattern = node.AddComponent<AnimatedTexture>();
+        Vector2 offset = surface.mainTextureOffset;
+
+        Engine.RunSeconds(1.3f);
+        float peak = lantern.intensity;
+        Assert.True(peak >= 2.5f);
+        Assert.True(eye.position.y < -0.001f);
+        Assert.True(surface.mainTextureOffset.x < offset.x && surface.mainTextureOffset.y > offset.y);
+        pattern.ToggleOn();
+        offset = surface.mainTextureOffset;
+        Engine.RunSeconds(1f);
+        Assert.InRange(lantern.intensity, 1f, peak - 0.5f);
+        Assert.True(surface.mainTextureOffset == offset);
+    }
+
+    [Fact]
+    public void CameraShakeMovesThenRestoresThePosition()
+    {
+        CameraShake shake = Node(typeof(CameraShake)).GetComponent<CameraShake>();
+        Transform camera = shake.transform;
+
+        shake.Shake(10f, 1f);
+        Engine.Frame();
+        Assert.True(camera.localPosition != Vector3.zero);
+        Engine.RunFrames(9);
+        Assert.True(camera.localPosition == Vector3.zero);
+
+        shake.Shake();
+        Engine.Frame();
+        shake.gameObject.SetActive(false);
+        Assert.True(camera.localPosition == Vector3.zero);
+    }
+
+    [Fact]
+    public void ForceCameraAspectRatioLetterboxesA4By3Screen()
+    {
+        UnityEngine.Screen.width = 1024;
+        UnityEngine.Screen.height = 768;
+        try
+        {
+            Rect rect = Node(typeof(Camera), typeof(ForceCameraAspectRatio)).GetComponent<Camera>().rect;
+            Assert.Equal((0f, 0.125f, 1f, 0.75f), (rect.x, rect.y, rect.width, rect.height));
+        }
+        finally
+        {
+            UnityEngine.Screen.width = 1920;
+            UnityEngine.Screen.height = 1080;
+        }
+    }
+
+    [Fact]
+    public void MaskPiecesAndShowHideSwitchTheirObjects()
+    {
+        GameObject mask = Node(typeof(Image));
+        string[] pieces = { "HandMask", "DeckMask", "BoardPile1Mask", "BottomBorderMask" };
+        foreach (string piece in pieces)
+        {
+            SceneParts.Node(piece, mask.transform);
+        }
+        ScreenMaskScript script = mask.AddComponent<ScreenMaskScript>();
+        ScreenMaskScript.MaskPiece[] keys = { ScreenMaskScript.MaskPiece.Hand, ScreenMaskScript.MaskPiece.Deck, ScreenMaskScript.MaskPiece.Pile1, ScreenMaskScript.MaskPiece.Bottom };
+
+        for (int i = 0; i < keys.Length; i++)
+        {
+            script.ToggleMaskPiece(keys[i], false);
+            Assert.False(mask.transform.Find(pieces[i]).gameObject.activeSelf);
+            script.ToggleMaskPiece(keys[i], true);
+            Assert.True(mask.transform.Find(pieces[i]).gameObject.activeSelf);
+        }
+
+        ShowHideScript showHide = mask.AddComponent<ShowHideScript>();
+        showHide.Hide();
+        Assert.False(mask.activeSelf);
+        showHide.Show();
+        Assert.True(mask.activeSelf);
+    }
 }
