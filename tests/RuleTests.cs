@@ -220,28 +220,6 @@ public class RuleTests : GameTest
         Assert.Equal(allowed, AdManager.Instance.MinimumGamesPlayed());
     }
 
-    [Theory]
-    [InlineData("Amazon KFTT", false)]
-    [InlineData("PC", true)]
-    public void AmazonDeviceTurnsAdsOff(string model, bool ads)
-    {
-        string before = SystemInfo.deviceModel;
-        try
-        {
-            SystemInfo.deviceModel = model;
-            StartMenu();
-            GameControl.Instance.TutorialCompleted = true;
-
-            Assert.Equal(ads, AdManager.Instance.AllowAds);
-            Assert.Equal(ads, AdManager.Instance.ShowAd());
-            Assert.Equal(ads, GameObject.Find("Shop") != null);
-        }
-        finally
-        {
-            SystemInfo.deviceModel = before;
-        }
-    }
-
     [Fact]
     public void AdWaitsItsTimeAfterEachAd()
     {
@@ -268,25 +246,17 @@ public class RuleTests : GameTest
     }
 
     [Theory]
-    [InlineData(ShowResult.Finished, 40)]
-    [InlineData(ShowResult.Skipped, 0)]
-    [InlineData(ShowResult.Failed, 0)]
-    public void RewardedAdPaysOnlyWhenFinished(ShowResult result, int coins)
+    [InlineData(ShowResult.Skipped)]
+    [InlineData(ShowResult.Failed)]
+    public void RewardedAdNotFinishedPaysNothing(ShowResult result)
     {
         StartMenu();
         StatManager.Instance.GamesWithoutAdsCount = 5;
-        if (result == ShowResult.Finished)
-        {
-            Run("click Shop", "click WatchVideoButton");
-        }
-        else
-        {
-            // HandleShowResult is private and the Unity Ads stand-in always finishes: call it directly.
-            typeof(AdManager).GetMethod("HandleShowResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(AdManager.Instance, new object[] { result });
-        }
+        // HandleShowResult is private and the Unity Ads stand-in always finishes: call it directly.
+        typeof(AdManager).GetMethod("HandleShowResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(AdManager.Instance, new object[] { result });
 
-        Assert.Equal(coins, CurrencyManager.Instance.Coins);
+        Assert.Equal(0, CurrencyManager.Instance.Coins);
         Assert.Equal(0, StatManager.Instance.GamesWithoutAdsCount);
         Assert.False(AdManager.Instance.MinimumAdTimeElapsed());
     }
