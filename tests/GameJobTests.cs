@@ -254,13 +254,12 @@ public class GameJobTests : GameTest
         Assert.True(Active("HowToPlay"));
         Assert.Contains("PageText: 1/5", Screen());
 
-        int games = StatManager.Instance.GamesWithoutAdsCount;
-        Run("click Exit");
-        Assert.Equal(games + 1, StatManager.Instance.GamesWithoutAdsCount);
-        Run("wait 0.3");
+        Run("click Exit", "wait 0.3");
         Assert.True(GameManager.Instance.ScreenFader.Color.a > 0.5f);
         WaitUntil(() => GameObject.Find("Canvas") && GameObject.Find("Canvas").GetComponent<MainMenu>());
         Assert.Equal(MainMenu.MenuState.Main, GameObject.Find("Canvas").GetComponent<MainMenu>().GetMenuState());
+        // The Menu's ad check counts the exited game (the run's count, then the stats' one, which the save held at 0).
+        Assert.Contains(Log, line => line.StartsWith("min games played data: 1 1 "));
         Assert.Empty(Errors);
     }
 

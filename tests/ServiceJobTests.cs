@@ -48,6 +48,9 @@ public class ServiceJobTests : GameTest
         GameArbiter board = PlayToEnd(StartGame());
         Assert.True(board.Points > 0);
         var expected = (25 + GameManager.Instance.CoinsEarnedThisGame, 4, 5, true, board.Points, 1, true, true, gift, 1);
+        // The Menu keeps what the game changed: the next Play's save writes it again.
+        Run("click CloseButton", "wait 1");
+        StartGame();
 
         GameSaveInfo save = SaveLoadManager.LoadGameSaveInfo(0);
         Assert.Equal(expected, (save.Coins, save.ActivePattern, save.PatternCollection.Count(p => p == 1), save.Mode2Unlocked,

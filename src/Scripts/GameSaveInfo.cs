@@ -66,12 +66,12 @@ public class GameSaveInfo
         ScoutedDemon = stats.ScoutedDemon;
         GamesWithoutAdsCount = stats.GamesWithoutAdsCount;
 
-        // While a game runs, the board holds the best scores (Load hands them to it).
+        // While a game runs, the board holds the best scores (GameManager hands them to it); the stats, kept across scenes, take them back.
         if (GameManager.Instance)
         {
-            BestScore = GameManager.Instance.GameBoard.BestPoints;
-            BestScoreMode2 = GameManager.Instance.GameBoard.BestPointsMode2;
-            BestScoreMode3 = GameManager.Instance.GameBoard.BestPointsMode3;
+            BestScore = stats.BestScore = GameManager.Instance.GameBoard.BestPoints;
+            BestScoreMode2 = stats.BestScoreMode2 = GameManager.Instance.GameBoard.BestPointsMode2;
+            BestScoreMode3 = stats.BestScoreMode3 = GameManager.Instance.GameBoard.BestPointsMode3;
         }
 
         GameControl control = GameControl.Instance;

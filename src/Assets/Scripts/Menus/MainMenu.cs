@@ -54,8 +54,13 @@ public class MainMenu : MonoBehaviour
 
     private void Start()
     {
-        int slot = GameControl.Instance.SaveSlotIndex;
-        GameControl.Instance.GameLoadFailed = !SaveLoadManager.Load(slot) && SaveLoadManager.SaveFileExists(slot);
+        // The save is read once per run, at the Menu's first start: a return to the Menu keeps what the games changed.
+        if (!GameControl.Instance.SaveLoaded)
+        {
+            GameControl.Instance.SaveLoaded = true;
+            int slot = GameControl.Instance.SaveSlotIndex;
+            GameControl.Instance.GameLoadFailed = !SaveLoadManager.Load(slot) && SaveLoadManager.SaveFileExists(slot);
+        }
 
         Settings.MusicAudioSource = MusicManager.Instance.AudioSource;
         Settings.Initialize();
@@ -196,7 +201,7 @@ public class MainMenu : MonoBehaviour
             GameControl.Instance.Tutorial = true;
         }
 
-        // The game scene loads the save at its start, so what the Menu changed (boosts paid) is saved first.
+        // What the Menu changed (boosts paid) is saved before the game.
         SaveLoadManager.Save(GameControl.Instance.SaveSlotIndex);
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
     }

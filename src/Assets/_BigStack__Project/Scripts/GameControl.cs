@@ -17,6 +17,7 @@ public class GameControl : MonoBehaviour
     public bool MenuGameOver;
     public bool MenuPrize;
     public bool GameLoadFailed;
+    public bool SaveLoaded;
 
     [SerializeField] private bool _simulateMobile;
     public static bool IsMobile

@@ -157,8 +157,12 @@ public class GameManager : MonoBehaviour
 
     private void Start()
     {
-        int slot = GameControl.Instance.SaveSlotIndex;
-        GameControl.Instance.GameLoadFailed = !SaveLoadManager.Load(slot) && SaveLoadManager.SaveFileExists(slot);
+        // The save was read when the run started; the board takes the best scores and the games count from the stats.
+        StatManager stats = StatManager.Instance;
+        TotalGamesCompleted = stats.TotalGamesCompleted;
+        GameBoard.BestPoints = stats.BestScore;
+        GameBoard.BestPointsMode2 = stats.BestScoreMode2;
+        GameBoard.BestPointsMode3 = stats.BestScoreMode3;
 
         ThemeManager.Instance.RefreshTheme();
         MusicManager.Instance.StartMusic();
