@@ -140,7 +140,6 @@ public class GameJobTests : GameTest
         Assert.Equal(GameManager.GameState.GameOver, State);
         Assert.True(Active("EndGamePanel"));
         GameManager game = GameManager.Instance;
-        GameControl.Instance.boostOption1Active = GameControl.Instance.boostOption2Active = GameControl.Instance.boostOption3Active = false;
 
         Run("click " + button, "wait 1");
         if (boost)

@@ -63,6 +63,33 @@ public class RuleTests : GameTest
     }
 
     [Theory]
+    [InlineData(FlipCard.BoostType.Bomb)]
+    [InlineData(FlipCard.BoostType.Guardian)]
+    [InlineData(FlipCard.BoostType.BirdOfParadise)]
+    public void BombRevealsEveryPileGuardianAddsTwoToTheChainPhoenixDoublesThePile(FlipCard.BoostType boost)
+    {
+        GameArbiter board = Board(1, 0, 0, 0);
+        FlipCard handCard = board.Hand.Cards[board.Hand.Cards.Count - 1];
+        handCard.Boost = boost;
+        handCard.Number = 14;
+        handCard.SetAppearance();
+        FlipCard pileCard = board.GetPile(3).GetTopCard();
+        pileCard.Number = 3;
+        pileCard.SetAppearance();
+        board.GetPile(3).PileBonus = Pile.PileBonusType.None;
+
+        Run("click " + PathOf(handCard), "click Pile 3");
+        WaitUntil(() => GameManager.Instance.State == GameManager.GameState.PushOrStop && board.CardsDoneMoving());
+        Assert.Equal(boost == FlipCard.BoostType.Bomb, Enumerable.Range(0, 8).All(i => board.GetPile(i).GetTopCard().IsFlipped));
+        Assert.Equal(boost == FlipCard.BoostType.BirdOfParadise ? Pile.PileBonusType.ScoreX2 : Pile.PileBonusType.None, board.GetPile(3).PileBonus);
+
+        Run("click CashInButton");
+        WaitUntil(() => GameManager.Instance.State == GameManager.GameState.WaitingForPlayer && board.CardsDoneMoving());
+        Assert.Equal(boost == FlipCard.BoostType.Guardian ? 3 : 1, board.Chain);
+        Assert.Empty(Errors);
+    }
+
+    [Theory]
     [InlineData(Pile.PileBonusType.None, 8, 0, 0)]
     [InlineData(Pile.PileBonusType.ScoreX2, 16, 0, 0)]
     [InlineData(Pile.PileBonusType.StaticPointsSmall, 8 + 25, 0, 0)]

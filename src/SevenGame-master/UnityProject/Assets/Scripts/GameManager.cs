@@ -185,6 +185,12 @@ public class GameManager : MonoBehaviour
 
     public void ShowEndGameScreen()
     {
+        // A Boost game spends the boosts it was dealt.
+        if (GameControl.Instance.Mode == GameControl.GameMode.Boost)
+        {
+            ClearBoosts();
+        }
+
         EndGamePanel.SetActive(true);
         PopulateEndGameScreen();
 
@@ -222,7 +228,17 @@ public class GameManager : MonoBehaviour
 
     public void ReturnToMainMenu()
     {
+        // As the pause menu's exit does, the info of the game that ended is reset.
+        GameControl.Instance.Tutorial = false;
+        ClearBoosts();
         StartCoroutine(DoReturnToMainMenu());
+    }
+
+    private static void ClearBoosts()
+    {
+        GameControl.Instance.boostOption1Active = false;
+        GameControl.Instance.boostOption2Active = false;
+        GameControl.Instance.boostOption3Active = false;
     }
 
     private IEnumerator DoReturnToMainMenu()
