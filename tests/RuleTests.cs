@@ -114,6 +114,35 @@ public class RuleTests : GameTest
         Assert.Equal(deck + cards, board.DealIndex);
     }
 
+    [Fact]
+    public void DealRevealingALoneDemonOnAnExtraCardPilePlaysOn()
+    {
+        StartMenu();
+        GameControl.Instance.TutorialCompleted = true;
+        Run("click PlayButton", "click PlayButton_Hardcore");
+        WaitUntil(() => GameManager.Instance && GameManager.Instance.GameBoard.GetPile(7).GetCount() == 8);
+        GameArbiter board = GameManager.Instance.GameBoard;
+        // Demons on the first four piles, so that the deal's reveal turns every pile; pile 0 holds its Demon alone.
+        for (int i = 0; i < 8; i++)
+        {
+            board.GetPile(i).GetTopCard().Number = i < 4 ? 15 : 5;
+        }
+        board.GetPile(0).PileBonus = Pile.PileBonusType.ExtraCard;
+        WaitUntil(() => GameManager.Instance.State == GameManager.GameState.WaitingForPlayer && board.CardsDoneMoving());
+        Assert.Equal(0, board.GetPile(0).GetCount());
+        Assert.Equal(8, board.Hand.GetCount());
+
+        FlipCard handCard = board.Hand.Cards[board.Hand.Cards.Count - 1];
+        handCard.Number = 14;
+        handCard.SetAppearance();
+        Run("click " + PathOf(handCard), "click Pile 4");
+        WaitUntil(() => GameManager.Instance.State == GameManager.GameState.PushOrStop && board.CardsDoneMoving());
+        Run("click CashInButton");
+        WaitUntil(() => GameManager.Instance.State == GameManager.GameState.WaitingForPlayer && board.CardsDoneMoving());
+        Assert.Equal(8, board.Hand.GetCount());
+        Assert.Empty(Errors);
+    }
+
     [Theory]
     [InlineData("PlayButton_Hardcore", 0, 54, 11)]
     [InlineData("PlayButton_Jumbo", 0, 90, 19)]

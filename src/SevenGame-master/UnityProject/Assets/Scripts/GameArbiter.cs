@@ -1755,10 +1755,11 @@ public class GameArbiter : MonoBehaviour
                     wasDemonRevealed = true;
 
 					GameManager.Instance.HudCalloutHost.ShowBigBonusFeedback(UnrevealedPiles[randomIndex].transform, Color.white, "icons/diablo-skull-golden");
+					bool waitingPileBonusFix = false;
                     if (UnrevealedPiles[randomIndex].GetCount() <= 1)
                     {
                         Chain++;
-						UnrevealedPiles[randomIndex].DoPileComplete();
+						waitingPileBonusFix = UnrevealedPiles[randomIndex].DoPileComplete() && UnrevealedPiles[randomIndex].PileBonus == Pile.PileBonusType.ExtraCard;
 
 						RefreshPointsInHoldingGUI(false);
 						CashInPoints();
@@ -1767,7 +1768,10 @@ public class GameArbiter : MonoBehaviour
 
 					RefreshGUI();
 
-                    DiscardCard(randomCard);
+					if (waitingPileBonusFix == false)
+					{
+						DiscardCard(randomCard);
+					}
 
                 }
                 else
