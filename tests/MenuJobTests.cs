@@ -145,6 +145,7 @@ public class MenuJobTests : GameTest
         Run("wait 6", "slide MusicSlider 0.3");
         Assert.Equal(0.3f, PlayerPrefs.GetFloat("Music Volume"));
         Assert.Equal(0.3f, MusicManager.Instance.AudioSource.volume, 3);
+        Run("slide MusicSlider 0");
         Assert.NotEqual(cameraEffects, SettingsMenu.UseCameraEffects);
         Assert.False(SettingsMenu.MessyPiles);
 
@@ -158,6 +159,12 @@ public class MenuJobTests : GameTest
         Run("click ResetTutorialButton", "click BackButton", "click PlayButton", "click PlayButton_Hardcore");
         WaitUntil(() => GameManager.Instance && GameManager.Instance.State == GameManager.GameState.Tutorial);
         Assert.All(GameManager.Instance.GameBoard.Hand.Cards, card => Assert.Equal(0f, card.transform.eulerAngles.z));
+
+        // The next start keeps the music volume, 0 too.
+        Engine.Reset();
+        StartMenu();
+        Run("wait 6");
+        Assert.Equal(0f, MusicManager.Volume);
     }
 
     [Fact]

@@ -67,6 +67,8 @@ public class MainMenu : MonoBehaviour
         SfxVolumeSlider.value = SettingsMenu.SfxVolume;
         MusicVolumeSlider.value = SettingsMenu.MusicVolume;
         MusicManager.Instance.InitializeMusic();
+        // The slider's change runs only when its value moves; the saved music volume holds at 0 too.
+        Settings.OnMusicVolumeChanged(SettingsMenu.MusicVolume);
         MusicManager.Instance.StartMusic();
 
         // Applying the saved theme refreshes the ThemeManager.
