@@ -30,10 +30,11 @@ public class GameJobTests : GameTest
         WaitForTurn();
     }
 
-    private (float volume, float pitch) Sound(string clip)
+    /// <summary>Each time the clip played: its volume and pitch.</summary>
+    private (float volume, float pitch)[] Sounds(string clip)
     {
-        Match match = Log.Select(line => Regex.Match(line, "^PlayOneShot " + clip + " volume ([0-9.]+) pitch ([0-9.]+)")).Last(m => m.Success);
-        return (float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture));
+        return Log.Select(line => Regex.Match(line, "^PlayOneShot " + clip + " volume ([0-9.]+) pitch ([0-9.]+)")).Where(m => m.Success)
+            .Select(m => (float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))).ToArray();
     }
 
     private static bool Active(string path)
@@ -82,6 +83,7 @@ public class GameJobTests : GameTest
             return State == GameManager.GameState.WaitingForPlayer && board.CardsDoneMoving();
         });
         Assert.True(shake > 1f);
+        Assert.True(guiCamera.localPosition == Vector3.zero);
         Assert.Contains("You Lose!", Screen());
         Assert.Equal(6, board.Hand.GetCount());
         Assert.Equal(6, board.GetPile(6).GetCount());
@@ -252,9 +254,11 @@ public class GameJobTests : GameTest
         Run("click PauseButton", "click HelpButton");
         Assert.True(Active("HowToPlay"));
         Assert.Contains("PageText: 1/5", Screen());
+        Run("click ExitButton");
+        Assert.False(Active("HowToPlay"));
 
-        Run("click Exit", "wait 0.3");
-        Assert.True(GameManager.Instance.ScreenFader.Color.a > 0.5f);
+        Run("click Exit", "wait 0.42");
+        Assert.True(GameManager.Instance.ScreenFader.Color == Color.white);
         WaitUntil(() => GameObject.Find("Canvas") && GameObject.Find("Canvas").GetComponent<MainMenu>());
         Assert.Equal(MainMenu.MenuState.Main, GameObject.Find("Canvas").GetComponent<MainMenu>().GetMenuState());
         // The Menu's ad check counts the exited game (the run's count, then the stats' one, which the save held at 0).
@@ -272,20 +276,21 @@ public class GameJobTests : GameTest
         Run("wait 5");
 
         Run("click PauseButton", "click Resume", "wait 0.5");
-        (float volume, float pitch) click = Sound("ButtonClick");
-        Assert.Equal(0.5f, click.volume);
-        Assert.InRange(click.pitch, 0.95f, 1.05f);
+        Assert.Equal(0.5f, Sounds("ButtonClick").Last().volume);
+        // A slight random pitch: each within 5%, not all exactly 1.
+        Assert.All(Sounds("ButtonClick"), click => Assert.InRange(click.pitch, 0.95f, 1.05f));
+        Assert.Contains(Sounds("ButtonClick"), click => click.pitch != 1f);
 
         PlayTurn(board, 3, 7, 12);
-        Assert.InRange(Sound("Lose").volume, 0.475f, 0.525f);
-        Assert.Equal(0.5f, Sound("CardFlip[12]").volume);
+        Assert.InRange(Sounds("Lose").Last().volume, 0.475f, 0.525f);
+        Assert.Equal(0.5f, Sounds("CardFlip[12]").Last().volume);
 
         SetNumber(board.GetPile(7).Cards[board.GetPile(7).GetCount() - 2], 4);
         PlayTurn(board, 13, 7, 3);
         Run("click PushButton");
         WaitForTurn();
         Assert.Equal(GameManager.GameState.PushOrStop, State);
-        Assert.Equal(0.5f, Sound("RunScale1").volume);
+        Assert.Equal(0.5f, Sounds("RunScale1").Last().volume);
 
         float music = MusicManager.Volume;
         GameControl.Instance.QuickEnd = true;

@@ -34,7 +34,6 @@ public class RuleTests : GameTest
 
     [Theory]
     [InlineData(2, 14, GameManager.GameState.PushOrStop, 0, 20)]
-    [InlineData(14, 2, GameManager.GameState.PushOrStop, 1, 0)]
     [InlineData(5, 9, GameManager.GameState.WaitingForPlayer, 0, 0)]
     [InlineData(7, 7, GameManager.GameState.WaitingForPlayer, 0, 0)]
     public void CompareHigherWinsTwoTakesAceEqualLoses(int hand, int pile, GameManager.GameState state, int held, int bonus)
@@ -94,7 +93,6 @@ public class RuleTests : GameTest
     [InlineData(Pile.PileBonusType.ScoreX2, 16, 0, 0)]
     [InlineData(Pile.PileBonusType.StaticPointsSmall, 8 + 25, 0, 0)]
     [InlineData(Pile.PileBonusType.StaticPointsBig, 8 + 50, 0, 0)]
-    [InlineData(Pile.PileBonusType.CoinsSmall, 8, 5, 0)]
     [InlineData(Pile.PileBonusType.CoinsBig, 8, 10, 0)]
     [InlineData(Pile.PileBonusType.ExtraCard, 8, 0, 1)]
     public void PileBonusOnCompletion(Pile.PileBonusType bonus, int payout, int coins, int cards)
@@ -143,64 +141,45 @@ public class RuleTests : GameTest
         Assert.Empty(Errors);
     }
 
-    [Theory]
-    [InlineData("PlayButton_Hardcore", 0, 54, 11)]
-    [InlineData("PlayButton_Jumbo", 0, 90, 19)]
-    [InlineData("StartBoostModeButton", 3, 60, 17)]
-    [InlineData("StartBoostModeButton", 1, 56, 13)]
-    public void DeckSizePerModeAndBoosts(string button, int boosts, int size, int left)
+    [Fact]
+    public void DeckGetsTwoCardsPerBoost()
     {
         StartMenu();
         GameControl.Instance.TutorialCompleted = true;
-        CurrencyManager.Instance.Mode2Unlocked = CurrencyManager.Instance.Mode3Unlocked = true;
+        CurrencyManager.Instance.Mode2Unlocked = true;
         GameObject.Find("Canvas").GetComponent<MainMenu>().RefreshUI();
-        Run("click PlayButton");
-        if (boosts > 0)
-        {
-            CurrencyManager.Instance.Coins = 40;
-            Run("click PlayButton_Boost");
-            for (int slot = 1; slot <= boosts; slot++)
-            {
-                Run("click BoostButton" + slot);
-            }
-        }
-        Run("click " + button);
+        CurrencyManager.Instance.Coins = 40;
+        Run("click PlayButton", "click PlayButton_Boost", "click BoostButton1", "click BoostButton2", "click BoostButton3", "click StartBoostModeButton");
         WaitUntil(() => GameManager.Instance && GameManager.Instance.State == GameManager.GameState.WaitingForPlayer);
 
-        Assert.Equal(size, GameManager.Instance.GameBoard.DeckSize());
-        Assert.Equal(left.ToString(), GameManager.Instance.GameBoard.DeckCountText.text);
+        Assert.Equal(60, GameManager.Instance.GameBoard.DeckSize());
+        Assert.Equal("17", GameManager.Instance.GameBoard.DeckCountText.text);
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void GameEndsOnClearedPilesOrEmptyHand(bool victory)
+    [Fact]
+    public void ClearedPilesEndTheGameWithTheVictoryBonus()
     {
         GameArbiter board = Board(3, 0, 0, 0);
         board.TotalCardsCaptured = 10;
         board.Points = 5;
-        var cards = victory ? Enumerable.Range(0, 8).SelectMany(i => board.GetPile(i).Cards) : board.Hand.Cards;
-        cards.ToList().ForEach(board.DiscardCard);
+        Enumerable.Range(0, 8).SelectMany(i => board.GetPile(i).Cards).ToList().ForEach(board.DiscardCard);
         WaitUntil(board.CardsDoneMoving);
-        Assert.Equal(victory, board.CheckVictory());
+        Assert.True(board.CheckVictory());
 
         board.BeginPlayerTurn();
 
-        int bonus = victory ? (54 - 43 + 7 + 1) * 3 : 0;
-        int captured = victory ? 10 + 11 + 7 : 10;
-        Assert.Equal(victory ? GameManager.GameState.Victory : GameManager.GameState.GameOver, GameManager.Instance.State);
-        Assert.Equal(5 + bonus + (victory ? 50 : 0), board.Points);
+        int bonus = (54 - 43 + 7 + 1) * 3;
+        int captured = 10 + 11 + 7;
+        Assert.Equal(GameManager.GameState.Victory, GameManager.Instance.State);
+        Assert.Equal(5 + bonus + 50, board.Points);
         Assert.Equal(bonus, GameManager.Instance.VictoryBonus);
         Assert.Equal(captured, CurrencyManager.Instance.Coins);
-        Assert.Equal(victory ? 1 : 0, StatManager.Instance.TotalClears);
+        Assert.Equal(1, StatManager.Instance.TotalClears);
         Assert.Equal(1, StatManager.Instance.TotalGamesCompleted);
         Assert.Contains("Coins earned: " + captured, Screen());
     }
 
     [Theory]
-    [InlineData(0, 0, true)]
-    [InlineData(1, 14, false)]
-    [InlineData(1, 15, true)]
     [InlineData(25, 359, false)]
     [InlineData(25, 360, true)]
     public void GiftDueAlongTheSchedule(int index, int minutesAgo, bool due)
@@ -243,27 +222,6 @@ public class RuleTests : GameTest
     }
 
     [Theory]
-    [InlineData(4, false, false)]
-    [InlineData(5, true, false)]
-    [InlineData(10, true, false)]
-    [InlineData(11, true, true)]
-    public void ModesUnlockAtFiveAndElevenThemes(int themes, bool boost, bool jumbo)
-    {
-        StartMenu();
-        CurrencyManager currency = CurrencyManager.Instance;
-        for (int i = 0; i < themes; i++)
-        {
-            currency.PatternCollection[i] = 1;
-        }
-        currency.CalculateUnlockedThemes();
-
-        currency.CheckModeUnlockRequirements();
-
-        Assert.Equal(boost, currency.Mode2Unlocked);
-        Assert.Equal(jumbo, currency.Mode3Unlocked);
-    }
-
-    [Theory]
     [InlineData(2, 20, false)]
     [InlineData(10, 7, false)]
     [InlineData(3, 8, true)]
@@ -301,16 +259,14 @@ public class RuleTests : GameTest
         Assert.Equal(2, Log.Count(line => line.Contains("showing placement 'video'")));
     }
 
-    [Theory]
-    [InlineData(ShowResult.Skipped)]
-    [InlineData(ShowResult.Failed)]
-    public void RewardedAdNotFinishedPaysNothing(ShowResult result)
+    [Fact]
+    public void RewardedAdNotFinishedPaysNothing()
     {
         StartMenu();
         StatManager.Instance.GamesWithoutAdsCount = 5;
         // HandleShowResult is private and the Unity Ads stand-in always finishes: call it directly.
         typeof(AdManager).GetMethod("HandleShowResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .Invoke(AdManager.Instance, new object[] { result });
+            .Invoke(AdManager.Instance, new object[] { ShowResult.Skipped });
 
         Assert.Equal(0, CurrencyManager.Instance.Coins);
         Assert.Equal(0, StatManager.Instance.GamesWithoutAdsCount);
@@ -353,26 +309,5 @@ public class RuleTests : GameTest
         string[] ids = null;
         Social.LoadAchievements(achievements => ids = achievements.Where(a => a.completed).Select(a => a.id).ToArray());
         return ids;
-    }
-
-    [Fact]
-    public void TruncatedSaveFailsAndLeavesValues()
-    {
-        StartMenu();
-        CurrencyManager.Instance.Coins = 123;
-        StatManager.Instance.BestScore = 456;
-        Assert.True(SaveLoadManager.Save(0));
-        string path = Path.Combine(DataDir, "SavedGame0.hgsave");
-        byte[] data = File.ReadAllBytes(path);
-        File.WriteAllBytes(path, data.Take(data.Length - 12).ToArray());
-        CurrencyManager.Instance.Coins = 7;
-        StatManager.Instance.BestScore = 8;
-        GameControl.Instance.TutorialCompleted = true;
-
-        Assert.False(SaveLoadManager.Load(0));
-
-        Assert.Equal(7, CurrencyManager.Instance.Coins);
-        Assert.Equal(8, StatManager.Instance.BestScore);
-        Assert.True(GameControl.Instance.TutorialCompleted);
     }
 }

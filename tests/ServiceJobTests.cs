@@ -71,9 +71,12 @@ public class ServiceJobTests : GameTest
         StartMenu();
 
         Assert.True(GameControl.Instance.GameLoadFailed);
-        Assert.False(SaveLoadManager.Load(0));
-        Assert.Equal(2, Directory.GetFiles(DataDir, "Crash Report *.txt").Length);
         Assert.Contains("CoinsPanel/Text: 0", Screen());
+        // A failed load leaves the values as they are.
+        CurrencyManager.Instance.Coins = 7;
+        Assert.False(SaveLoadManager.Load(0));
+        Assert.Equal(7, CurrencyManager.Instance.Coins);
+        Assert.Equal(2, Directory.GetFiles(DataDir, "Crash Report *.txt").Length);
     }
 
     [Fact]

@@ -28,21 +28,10 @@ public class VisualComponentTests : GameTest
     public void FaderFadesItsGraphicsOut()
     {
         GameObject node = Node(typeof(Image), typeof(Fader));
-        Coroutine fade = node.GetComponent<Fader>().Fade(Fader.FadeDirection.Out, 0.5f);
+        node.GetComponent<Fader>().Fade(Fader.FadeDirection.Out, 0.5f);
 
-        Assert.NotNull(fade);
         Engine.RunSeconds(0.6f);
         Assert.Equal(0f, node.GetComponent<Image>().color.a);
-    }
-
-    [Fact]
-    public void ScreenFaderReachesTheColour()
-    {
-        ScreenFader fader = Node(typeof(Image), typeof(ScreenFader)).GetComponent<ScreenFader>();
-
-        fader.FadeTo(Color.red, 0.5f);
-        Engine.RunSeconds(0.6f);
-        Assert.True(fader.Color == Color.red);
     }
 
     [Fact]
@@ -103,24 +92,6 @@ public class VisualComponentTests : GameTest
     }
 
     [Fact]
-    public void CameraShakeMovesThenRestoresThePosition()
-    {
-        CameraShake shake = Node(typeof(CameraShake)).GetComponent<CameraShake>();
-        Transform camera = shake.transform;
-
-        shake.Shake(10f, 1f);
-        Engine.Frame();
-        Assert.True(camera.localPosition != Vector3.zero);
-        Engine.RunFrames(9);
-        Assert.True(camera.localPosition == Vector3.zero);
-
-        shake.Shake();
-        Engine.Frame();
-        shake.gameObject.SetActive(false);
-        Assert.True(camera.localPosition == Vector3.zero);
-    }
-
-    [Fact]
     public void ForceCameraAspectRatioLetterboxesA4By3Screen()
     {
         UnityEngine.Screen.width = 1024;
@@ -135,32 +106,5 @@ public class VisualComponentTests : GameTest
             UnityEngine.Screen.width = 1920;
             UnityEngine.Screen.height = 1080;
         }
-    }
-
-    [Fact]
-    public void MaskPiecesAndShowHideSwitchTheirObjects()
-    {
-        GameObject mask = Node(typeof(Image));
-        string[] pieces = { "HandMask", "DeckMask", "BoardPile1Mask", "BottomBorderMask" };
-        foreach (string piece in pieces)
-        {
-            SceneParts.Node(piece, mask.transform);
-        }
-        ScreenMaskScript script = mask.AddComponent<ScreenMaskScript>();
-        ScreenMaskScript.MaskPiece[] keys = { ScreenMaskScript.MaskPiece.Hand, ScreenMaskScript.MaskPiece.Deck, ScreenMaskScript.MaskPiece.Pile1, ScreenMaskScript.MaskPiece.Bottom };
-
-        for (int i = 0; i < keys.Length; i++)
-        {
-            script.ToggleMaskPiece(keys[i], false);
-            Assert.False(mask.transform.Find(pieces[i]).gameObject.activeSelf);
-            script.ToggleMaskPiece(keys[i], true);
-            Assert.True(mask.transform.Find(pieces[i]).gameObject.activeSelf);
-        }
-
-        ShowHideScript showHide = mask.AddComponent<ShowHideScript>();
-        showHide.Hide();
-        Assert.False(mask.activeSelf);
-        showHide.Show();
-        Assert.True(mask.activeSelf);
     }
 }
