@@ -28,24 +28,30 @@ public static class GameAssets
     };
 
     // Name key, special effect and the two colours of each theme, in ItemID order. Theme 0 is the one a new player has.
-    private static readonly (string NameKey, EffectType Effect, Color Color1, Color Color2)[] ThemeTable =
+    private static readonly string[] ThemeNames =
     {
-        ("Giant Tree", EffectType.Leaf, Color.cyan, new Color(0.05f, 0.15f, 0.6f)),
-        ("Starry Night", EffectType.Stars, new Color(0.6f, 0.7f, 1f), new Color(0.05f, 0.05f, 0.25f)),
-        ("Sunlit Glade", EffectType.SunRays, new Color(1f, 0.85f, 0.3f), new Color(0.2f, 0.45f, 0.1f)),
-        ("Autumn Path", EffectType.SunPlusLeaf, new Color(1f, 0.55f, 0.2f), new Color(0.4f, 0.2f, 0.05f)),
-        ("Ember Forge", EffectType.FireEmbers, new Color(1f, 0.35f, 0.1f), new Color(0.3f, 0.05f, 0.05f)),
-        ("Misty Moor", EffectType.Fog, new Color(0.75f, 0.8f, 0.85f), new Color(0.2f, 0.25f, 0.3f)),
-        ("Morning Haze", EffectType.SunPlusFog, new Color(1f, 0.8f, 0.6f), new Color(0.45f, 0.35f, 0.3f)),
-        ("Toxic Swamp", EffectType.ToxicBubbles, new Color(0.5f, 1f, 0.2f), new Color(0.1f, 0.25f, 0.05f)),
-        ("Witch Bog", EffectType.ToxicPlusFog, new Color(0.7f, 0.4f, 1f), new Color(0.15f, 0.2f, 0.1f)),
-        ("Lantern Hall", EffectType.Lantern, new Color(1f, 0.75f, 0.35f), new Color(0.25f, 0.15f, 0.05f)),
-        ("Destiny", EffectType.Destiny, new Color(1f, 0.9f, 0.5f), new Color(0.3f, 0.1f, 0.35f)),
-        ("Moonlit Mist", EffectType.StarsPlusFog, new Color(0.8f, 0.85f, 1f), new Color(0.1f, 0.1f, 0.3f)),
-        ("Deep Sea", EffectType.WaterBubbles, new Color(0.2f, 0.8f, 1f), new Color(0.0f, 0.1f, 0.3f)),
-        ("Coral Reef", EffectType.SunPlusWaterBubbles, new Color(1f, 0.5f, 0.5f), new Color(0.05f, 0.3f, 0.4f)),
-        ("Arcane Library", EffectType.Magic, new Color(0.9f, 0.5f, 1f), new Color(0.2f, 0.05f, 0.3f)),
-        ("Shining Lake", EffectType.SunPlusWaterGlint, new Color(0.6f, 1f, 1f), new Color(0.1f, 0.3f, 0.5f))
+        "Giant Tree", "Starry Night", "Sunlit Glade", "Autumn Path", "Ember Forge", "Misty Moor", "Morning Haze", "Toxic Swamp",
+        "Witch Bog", "Lantern Hall", "Destiny", "Moonlit Mist", "Deep Sea", "Coral Reef", "Arcane Library", "Shining Lake"
+    };
+    private static readonly EffectType[] ThemeEffects =
+    {
+        EffectType.Leaf, EffectType.Stars, EffectType.SunRays, EffectType.SunPlusLeaf, EffectType.FireEmbers, EffectType.Fog,
+        EffectType.SunPlusFog, EffectType.ToxicBubbles, EffectType.ToxicPlusFog, EffectType.Lantern, EffectType.Destiny,
+        EffectType.StarsPlusFog, EffectType.WaterBubbles, EffectType.SunPlusWaterBubbles, EffectType.Magic, EffectType.SunPlusWaterGlint
+    };
+    private static readonly Color[] ThemeColors1 =
+    {
+        Color.cyan, new Color(0.6f, 0.7f, 1f), new Color(1f, 0.85f, 0.3f), new Color(1f, 0.55f, 0.2f),
+        new Color(1f, 0.35f, 0.1f), new Color(0.75f, 0.8f, 0.85f), new Color(1f, 0.8f, 0.6f), new Color(0.5f, 1f, 0.2f),
+        new Color(0.7f, 0.4f, 1f), new Color(1f, 0.75f, 0.35f), new Color(1f, 0.9f, 0.5f), new Color(0.8f, 0.85f, 1f),
+        new Color(0.2f, 0.8f, 1f), new Color(1f, 0.5f, 0.5f), new Color(0.9f, 0.5f, 1f), new Color(0.6f, 1f, 1f)
+    };
+    private static readonly Color[] ThemeColors2 =
+    {
+        new Color(0.05f, 0.15f, 0.6f), new Color(0.05f, 0.05f, 0.25f), new Color(0.2f, 0.45f, 0.1f), new Color(0.4f, 0.2f, 0.05f),
+        new Color(0.3f, 0.05f, 0.05f), new Color(0.2f, 0.25f, 0.3f), new Color(0.45f, 0.35f, 0.3f), new Color(0.1f, 0.25f, 0.05f),
+        new Color(0.15f, 0.2f, 0.1f), new Color(0.25f, 0.15f, 0.05f), new Color(0.3f, 0.1f, 0.35f), new Color(0.1f, 0.1f, 0.3f),
+        new Color(0.0f, 0.1f, 0.3f), new Color(0.05f, 0.3f, 0.4f), new Color(0.2f, 0.05f, 0.3f), new Color(0.1f, 0.3f, 0.5f)
     };
 
     public static void Register()
@@ -90,21 +96,21 @@ public static class GameAssets
             Resources.Register("LootHost", lootHost);
 
             Themes = new List<Customizer>();
-            for (int i = 0; i < ThemeTable.Length; i++)
+            for (int i = 0; i < ThemeNames.Length; i++)
             {
                 Customizer theme = ScriptableObject.CreateInstance<Customizer>();
-                theme.name = ThemeTable[i].NameKey;
+                theme.name = ThemeNames[i];
                 theme.Type = CustomizeType.Pattern;
-                theme.NameKey = ThemeTable[i].NameKey;
+                theme.NameKey = ThemeNames[i];
                 theme.ItemID = i;
                 theme.CardBack = Blank(theme.name + " Card Back");
                 theme.BackgroundTexture = new Texture2D(1, 1) { name = theme.name + " Pattern" };
                 theme.BackgroundIcon = Blank(theme.name + " Icon");
-                theme.ColorValue1 = ThemeTable[i].Color1;
-                theme.ColorValue2 = ThemeTable[i].Color2;
+                theme.ColorValue1 = ThemeColors1[i];
+                theme.ColorValue2 = ThemeColors2[i];
                 theme.PortraitTexture = i == 0 ? treePortrait : new Texture2D(1, 1) { name = theme.name + " Portrait" };
                 theme.PortraitThumbnail = Blank(theme.name + " Thumbnail");
-                theme.SpecialEffect = ThemeTable[i].Effect;
+                theme.SpecialEffect = ThemeEffects[i];
                 Themes.Add(theme);
             }
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using static SceneParts;
 
 /// <summary>
 /// The Menu scene (build index 0, "MainMenu"), built in code: the persistent managers, then the "Canvas" with
@@ -10,8 +9,8 @@ public static class MenuScene
 {
     public static void Build()
     {
-        CamerasAndEventSystem();
-        BackgroundNode();
+        SceneParts.CamerasAndEventSystem();
+        SceneParts.BackgroundNode();
         BuildCanvas(BuildManagers());
     }
 
@@ -67,142 +66,138 @@ public static class MenuScene
 
     private static void BuildCanvas(PlatformSelector platforms)
     {
-        GameObject canvasObject = Node("Canvas", null, typeof(Canvas), typeof(CanvasScaler));
+        GameObject canvasObject = SceneParts.Node("Canvas", null, typeof(Canvas), typeof(CanvasScaler));
         Transform canvas = canvasObject.transform;
         MainMenu menu = canvasObject.AddComponent<MainMenu>();
 
-        Node("TitleBackPanel", canvas, typeof(Image));
+        SceneParts.Node("TitleBackPanel", canvas, typeof(Image));
 
-        GameObject coinsPanel = Node("CoinsPanel", canvas, typeof(Image));
-        menu.CoinsText = Label("Text", coinsPanel.transform, "", typeof(Fader));
-        AddTooltip(coinsPanel, "Coins: win them in games, spend them on the prize machine.");
+        GameObject coinsPanel = SceneParts.Node("CoinsPanel", canvas, typeof(Image));
+        menu.CoinsText = SceneParts.Label("Text", coinsPanel.transform, "", typeof(Fader));
+        SceneParts.AddTooltip(coinsPanel, "Coins: win them in games, spend them on the prize machine.");
 
         // Main
-        GameObject main = Node("BottomPanelBack", canvas, typeof(Image));
-        ButtonNode("PlayButton", main.transform, "Play", () => menu.SwitchToMenuState(MainMenu.MenuState.GameModes));
-        Transform row2 = Node("Row2Buttons", main.transform).transform;
-        ButtonNode("Collection", row2, "Collection", () => menu.SwitchToMenuState(MainMenu.MenuState.Collection));
-        menu.ShopButton = ButtonNode("Shop", row2, "Shop", () => menu.SwitchToMenuState(MainMenu.MenuState.CustomAd)).gameObject;
-        Transform row3 = Node("Row3Buttons", main.transform).transform;
-        ButtonNode("TutorialButton", row3, "Tutorial", menu.PlayTutorial);
-        ButtonNode("Options", row3, "Options", () => menu.SwitchToMenuState(MainMenu.MenuState.Settings));
-        ButtonNode("Leaderboards", row3, "Leaderboards", platforms.ShowLeaderboardUI);
-        ButtonNode("MoreButton", row3, "How To Play", () => menu.SwitchToMenuState(MainMenu.MenuState.HowToPlay));
-        menu.GiftButton = ButtonNode("GiftButton", main.transform, "Free Coins!", menu.GiftButtonHandler).gameObject;
-        menu.GiftTimeText = Label("GiftTimeText", main.transform);
+        GameObject main = SceneParts.Node("BottomPanelBack", canvas, typeof(Image));
+        SceneParts.ButtonNode("PlayButton", main.transform, "Play", () => menu.SwitchToMenuState(MainMenu.MenuState.GameModes));
+        Transform row2 = SceneParts.Node("Row2Buttons", main.transform).transform;
+        SceneParts.ButtonNode("Collection", row2, "Collection", () => menu.SwitchToMenuState(MainMenu.MenuState.Collection));
+        menu.ShopButton = SceneParts.ButtonNode("Shop", row2, "Shop", () => menu.SwitchToMenuState(MainMenu.MenuState.CustomAd)).gameObject;
+        Transform row3 = SceneParts.Node("Row3Buttons", main.transform).transform;
+        SceneParts.ButtonNode("TutorialButton", row3, "Tutorial", menu.PlayTutorial);
+        SceneParts.ButtonNode("Options", row3, "Options", () => menu.SwitchToMenuState(MainMenu.MenuState.Settings));
+        SceneParts.ButtonNode("Leaderboards", row3, "Leaderboards", platforms.ShowLeaderboardUI);
+        SceneParts.ButtonNode("MoreButton", row3, "How To Play", () => menu.SwitchToMenuState(MainMenu.MenuState.HowToPlay));
+        menu.GiftButton = SceneParts.ButtonNode("GiftButton", main.transform, "Free Coins!", menu.GiftButtonHandler).gameObject;
+        menu.GiftTimeText = SceneParts.Label("GiftTimeText", main.transform);
 
-        menu.BackPanel = Node("BackPanel", canvas);
-        ButtonNode("BackButton", menu.BackPanel.transform, "Back", () => menu.SwitchToMenuState(MainMenu.MenuState.Main));
+        menu.BackPanel = SceneParts.Node("BackPanel", canvas);
+        SceneParts.ButtonNode("BackButton", menu.BackPanel.transform, "Back", () => menu.SwitchToMenuState(MainMenu.MenuState.Main));
 
         // Modes
-        GameObject modes = Node("GameModesPanel", canvas, typeof(Image));
-        menu.BoostModeButton = ButtonNode("PlayButton_Boost", modes.transform, "Boost", () => menu.SwitchToMenuState(MainMenu.MenuState.BoostSelect));
-        ButtonNode("PlayButton_Hardcore", modes.transform, "Brave", menu.PlayBrave);
-        menu.JumboModeButton = ButtonNode("PlayButton_Jumbo", modes.transform, "Jumbo Deck", menu.PlayJumbo);
+        GameObject modes = SceneParts.Node("GameModesPanel", canvas, typeof(Image));
+        menu.BoostModeButton = SceneParts.ButtonNode("PlayButton_Boost", modes.transform, "Boost", () => menu.SwitchToMenuState(MainMenu.MenuState.BoostSelect));
+        SceneParts.ButtonNode("PlayButton_Hardcore", modes.transform, "Brave", menu.PlayBrave);
+        menu.JumboModeButton = SceneParts.ButtonNode("PlayButton_Jumbo", modes.transform, "Jumbo Deck", menu.PlayJumbo);
 
-        GameObject boost = Node("BoostSelectPanel", canvas, typeof(Image));
-        menu.BoostDescriptionText = Label("DescriptionText", boost.transform, I2.Loc.ScriptLocalization.Get("Boost Selection Descriptions"));
+        GameObject boost = SceneParts.Node("BoostSelectPanel", canvas, typeof(Image));
+        menu.BoostDescriptionText = SceneParts.Label("DescriptionText", boost.transform, I2.Loc.ScriptLocalization.Get("Boost Selection Descriptions"));
         menu.BoostButtons = new GameObject[3];
         string[] prices = { "10", "20", "10" };
         for (int i = 0; i < 3; i++)
         {
             int slot = i + 1;
-            Button boostButton = ButtonNode("BoostButton" + slot, boost.transform, "", () =>
+            Button boostButton = SceneParts.ButtonNode("BoostButton" + slot, boost.transform, "", () =>
             {
                 GameControl.Instance.ToggleBoostOptionActiveState(slot, menu.BoostButtons, menu.BoostDescriptionText);
                 menu.RefreshUI();
             });
-            Node("Image", boostButton.transform, typeof(Image), typeof(Fader));
-            GameObject price = Node("PricePanel", boostButton.transform, typeof(Image));
-            Label("PriceText", Node("CoinIconBoost", price.transform, typeof(Image), typeof(Scaler)).transform, prices[i]);
+            SceneParts.Node("Image", boostButton.transform, typeof(Image), typeof(Fader));
+            GameObject price = SceneParts.Node("PricePanel", boostButton.transform, typeof(Image));
+            SceneParts.Label("PriceText", SceneParts.Node("CoinIconBoost", price.transform, typeof(Image), typeof(Scaler)).transform, prices[i]);
             menu.BoostButtons[i] = boostButton.gameObject;
         }
-        ButtonNode("StartBoostModeButton", boost.transform, "Play", menu.PlayBoost);
-        menu.BoostWarningMessagePanel = Node("BoostWarningMessagePanel", boost.transform, typeof(Image));
-        Label("Text", menu.BoostWarningMessagePanel.transform, I2.Loc.ScriptLocalization.Get("No Boost Warning"));
-        ButtonNode("WarningBackButton", menu.BoostWarningMessagePanel.transform, "Back", () => GameControl.Instance.ToggleWarningMessagePanel(menu.BoostWarningMessagePanel, false));
+        SceneParts.ButtonNode("StartBoostModeButton", boost.transform, "Play", menu.PlayBoost);
+        menu.BoostWarningMessagePanel = SceneParts.Node("BoostWarningMessagePanel", boost.transform, typeof(Image));
+        SceneParts.Label("Text", menu.BoostWarningMessagePanel.transform, I2.Loc.ScriptLocalization.Get("No Boost Warning"));
+        SceneParts.ButtonNode("WarningBackButton", menu.BoostWarningMessagePanel.transform, "Back", () => GameControl.Instance.ToggleWarningMessagePanel(menu.BoostWarningMessagePanel, false));
         menu.BoostWarningMessagePanel.SetActive(false);
 
         // Collection and prize machine
-        GameObject collection = Node("CollectionPanel", canvas, typeof(Image));
-        menu.CollectionInfoText = Label("CollectionInfoText", collection.transform);
-        Transform list = Node("ScrollList_Pattern", collection.transform).transform;
+        GameObject collection = SceneParts.Node("CollectionPanel", canvas, typeof(Image));
+        menu.CollectionInfoText = SceneParts.Label("CollectionInfoText", collection.transform);
+        Transform list = SceneParts.Node("ScrollList_Pattern", collection.transform).transform;
         menu.CustomizeButtons = new CustomizeButton[GameAssets.Themes.Count];
         for (int i = 0; i < GameAssets.Themes.Count; i++)
         {
             menu.CustomizeButtons[i] = ThemeButton(GameAssets.Themes[i], list);
         }
-        ButtonNode("PrizeMachineButton", collection.transform, "Prize Machine", () => menu.SwitchToMenuState(MainMenu.MenuState.PrizeMachine));
+        SceneParts.ButtonNode("PrizeMachineButton", collection.transform, "Prize Machine", () => menu.SwitchToMenuState(MainMenu.MenuState.PrizeMachine));
 
-        GameObject prizeMachine = Node("PrizeMachinePanel", canvas, typeof(Image));
-        ButtonNode("PrizeButton", prizeMachine.transform, "Win a Page (100 coins)", () => menu.PrizeButtonHandler(false));
-        ButtonNode("VideoPrizeButton", prizeMachine.transform, "Watch a Video for a Free Page", () => AdManager.Instance.ShowRewardedAd());
-        menu.PrizeResultText = Label("PrizeResultText", prizeMachine.transform);
+        GameObject prizeMachine = SceneParts.Node("PrizeMachinePanel", canvas, typeof(Image));
+        SceneParts.ButtonNode("PrizeButton", prizeMachine.transform, "Win a Page (100 coins)", () => menu.PrizeButtonHandler(false));
+        SceneParts.ButtonNode("VideoPrizeButton", prizeMachine.transform, "Watch a Video for a Free Page", () => AdManager.Instance.ShowRewardedAd());
+        menu.PrizeResultText = SceneParts.Label("PrizeResultText", prizeMachine.transform);
 
         // Settings
-        GameObject settingsObject = Node("SettingsMenu", canvas, typeof(Image));
+        GameObject settingsObject = SceneParts.Node("SettingsMenu", canvas, typeof(Image));
         menu.Settings = settingsObject.AddComponent<SettingsMenu>();
-        Transform settingsButtons = Node("SettingsButtonPanel", settingsObject.transform).transform;
-        ButtonNode("SoundButton", settingsButtons, "Sound", null);
-        ButtonNode("AchievementsButton", settingsButtons, "Achievements", platforms.ShowAchievementsUI);
-        ButtonNode("Languages", settingsButtons, "Languages", null);
-        ButtonNode("Credits", settingsButtons, "Credits", () => menu.SwitchToMenuState(MainMenu.MenuState.Credits));
-        ButtonNode("MessyPilesButton", settingsButtons, "Messy Piles", menu.ToggleMessyPiles);
-        ButtonNode("BackgroundAnimationButton", settingsButtons, "Background Animation", () => ThemeManager.Instance.ToggleBackgroundAnimation());
-        ButtonNode("ResetTutorialButton", settingsButtons, "Reset Tutorial", menu.ResetTutorial);
-        ButtonNode("RestorePurchasesButton", settingsButtons, "Restore Purchases", null);
-        ButtonNode("RateButton", settingsButtons, "Rate", platforms.OpenRateGame);
-        menu.SfxVolumeSlider = Node("SfxSlider", settingsObject.transform).AddComponent<Slider>();
+        Transform settingsButtons = SceneParts.Node("SettingsButtonPanel", settingsObject.transform).transform;
+        SceneParts.ButtonNode("SoundButton", settingsButtons, "Sound", null);
+        SceneParts.ButtonNode("AchievementsButton", settingsButtons, "Achievements", platforms.ShowAchievementsUI);
+        SceneParts.ButtonNode("Languages", settingsButtons, "Languages", null);
+        SceneParts.ButtonNode("Credits", settingsButtons, "Credits", () => menu.SwitchToMenuState(MainMenu.MenuState.Credits));
+        SceneParts.ButtonNode("MessyPilesButton", settingsButtons, "Messy Piles", menu.ToggleMessyPiles);
+        SceneParts.ButtonNode("BackgroundAnimationButton", settingsButtons, "Background Animation", () => ThemeManager.Instance.ToggleBackgroundAnimation());
+        SceneParts.ButtonNode("ResetTutorialButton", settingsButtons, "Reset Tutorial", menu.ResetTutorial);
+        SceneParts.ButtonNode("RestorePurchasesButton", settingsButtons, "Restore Purchases", null);
+        SceneParts.ButtonNode("RateButton", settingsButtons, "Rate", platforms.OpenRateGame);
+        menu.SfxVolumeSlider = SceneParts.Node("SfxSlider", settingsObject.transform).AddComponent<Slider>();
         menu.SfxVolumeSlider.onValueChanged.AddListener(menu.Settings.OnSfxVolumeChanged);
-        menu.MusicVolumeSlider = Node("MusicSlider", settingsObject.transform).AddComponent<Slider>();
+        menu.MusicVolumeSlider = SceneParts.Node("MusicSlider", settingsObject.transform).AddComponent<Slider>();
         menu.MusicVolumeSlider.onValueChanged.AddListener(menu.Settings.OnMusicVolumeChanged);
-        Toggle cameraEffects = Node("CameraEffectsToggle", settingsObject.transform).AddComponent<Toggle>();
+        Toggle cameraEffects = SceneParts.Node("CameraEffectsToggle", settingsObject.transform).AddComponent<Toggle>();
         cameraEffects.isOn = SettingsMenu.UseCameraEffects;
         cameraEffects.onValueChanged.AddListener(menu.Settings.OnCameraEffectsToggleChanged);
 
-        GameObject languages = Node("LanguagesMenu", canvas, typeof(Image));
-        Transform languageButtons = Node("LanguagesButtonPanel", languages.transform).transform;
-        ButtonNode("Language", languageButtons, "English", null);
+        GameObject languages = SceneParts.Node("LanguagesMenu", canvas, typeof(Image));
+        Transform languageButtons = SceneParts.Node("LanguagesButtonPanel", languages.transform).transform;
+        SceneParts.ButtonNode("Language", languageButtons, "English", null);
         for (int i = 1; i <= 8; i++)
         {
-            ButtonNode("Language (" + i + ")", languageButtons, "", null);
+            SceneParts.ButtonNode("Language (" + i + ")", languageButtons, "", null);
         }
         languages.SetActive(false);
 
         // Pages
-        GameObject howToPlay = Node("HowToPlay", canvas, typeof(Image));
-        menu.HowToPlayText = Label("HowToPlayText", howToPlay.transform);
-        Transform howToPlayNavigation = Node("NavigationPanel", howToPlay.transform).transform;
-        ButtonNode("Button1", howToPlayNavigation, "<", () => { GameControl.Instance.GoToPreviousPageHowToPlay(); menu.RefreshPages(); });
-        ButtonNode("Button2", howToPlayNavigation, ">", () => { GameControl.Instance.GoToNextPageHowToPlay(); menu.RefreshPages(); });
-        menu.HowToPlayPageText = Label("PageText", howToPlayNavigation);
+        GameObject howToPlay = SceneParts.Node("HowToPlay", canvas, typeof(Image));
+        menu.HowToPlayText = SceneParts.Label("HowToPlayText", howToPlay.transform);
+        menu.HowToPlayPageText = SceneParts.PageButtons(howToPlay.transform, () => { GameControl.Instance.GoToPreviousPageHowToPlay(); menu.RefreshPages(); },
+            () => { GameControl.Instance.GoToNextPageHowToPlay(); menu.RefreshPages(); });
 
-        GameObject credits = Node("CreditsPanel", canvas, typeof(Image));
-        menu.CreditsText = Label("CreditsText", credits.transform);
-        Transform creditsNavigation = Node("NavigationPanel", credits.transform).transform;
-        ButtonNode("Button1", creditsNavigation, "<", () => { GameControl.Instance.GoToPreviousPageCredits(); menu.RefreshPages(); });
-        ButtonNode("Button2", creditsNavigation, ">", () => { GameControl.Instance.GoToNextPageCredits(); menu.RefreshPages(); });
-        menu.CreditsPageText = Label("PageText", creditsNavigation);
+        GameObject credits = SceneParts.Node("CreditsPanel", canvas, typeof(Image));
+        menu.CreditsText = SceneParts.Label("CreditsText", credits.transform);
+        menu.CreditsPageText = SceneParts.PageButtons(credits.transform, () => { GameControl.Instance.GoToPreviousPageCredits(); menu.RefreshPages(); },
+            () => { GameControl.Instance.GoToNextPageCredits(); menu.RefreshPages(); });
 
-        GameObject customAd = Node("CustomAdPanel", canvas, typeof(Image));
-        Label("Text", customAd.transform, I2.Loc.ScriptLocalization.Get("Watch Video Description"));
-        ButtonNode("WatchVideoButton", customAd.transform, "Watch a Video", () => AdManager.Instance.ShowRewardedAd());
+        GameObject customAd = SceneParts.Node("CustomAdPanel", canvas, typeof(Image));
+        SceneParts.Label("Text", customAd.transform, I2.Loc.ScriptLocalization.Get("Watch Video Description"));
+        SceneParts.ButtonNode("WatchVideoButton", customAd.transform, "Watch a Video", () => AdManager.Instance.ShowRewardedAd());
 
         menu.Panels = new[] { main, modes, boost, collection, prizeMachine, settingsObject, howToPlay, credits, customAd };
 
-        TooltipWindowNode(canvas);
+        SceneParts.TooltipWindowNode(canvas);
     }
 
     private static CustomizeButton ThemeButton(Customizer theme, Transform list)
     {
-        GameObject buttonObject = Node(theme.name, list, typeof(Image));
-        Node("BackgroundImage", buttonObject.transform, typeof(Image));
-        Node("BackgroundImage_2", buttonObject.transform, typeof(Image));
-        Node("CardBack", buttonObject.transform, typeof(Image), typeof(Outline), typeof(Scaler));
-        GameObject namePanel = Node("NamePanel", buttonObject.transform, typeof(Image), typeof(Outline));
-        Label("CostText", Node("CostIcon", namePanel.transform, typeof(Image)).transform);
-        Label("NameText", namePanel.transform);
-        Node("Portrait", buttonObject.transform, typeof(Image));
+        GameObject buttonObject = SceneParts.Node(theme.name, list, typeof(Image));
+        SceneParts.Node("BackgroundImage", buttonObject.transform, typeof(Image));
+        SceneParts.Node("BackgroundImage_2", buttonObject.transform, typeof(Image));
+        SceneParts.Node("CardBack", buttonObject.transform, typeof(Image), typeof(Outline), typeof(Scaler));
+        GameObject namePanel = SceneParts.Node("NamePanel", buttonObject.transform, typeof(Image), typeof(Outline));
+        SceneParts.Label("CostText", SceneParts.Node("CostIcon", namePanel.transform, typeof(Image)).transform);
+        SceneParts.Label("NameText", namePanel.transform);
+        SceneParts.Node("Portrait", buttonObject.transform, typeof(Image));
 
         CustomizeButton customizeButton = buttonObject.AddComponent<CustomizeButton>();
         customizeButton.CustomizerAsset = theme;

@@ -51,6 +51,15 @@ public static class SceneParts
         return button;
     }
 
+    /// <summary>A page panel's "NavigationPanel": the previous and next page buttons and the page text.</summary>
+    public static Text PageButtons(Transform panel, UnityAction previous, UnityAction next)
+    {
+        Transform navigation = Node("NavigationPanel", panel).transform;
+        ButtonNode("Button1", navigation, "<", previous);
+        ButtonNode("Button2", navigation, ">", next);
+        return Label("PageText", navigation);
+    }
+
     private static void PlayClickSound()
     {
         SoundEffectsController sounds = UnityEngine.Object.FindObjectOfType<SoundEffectsController>();
