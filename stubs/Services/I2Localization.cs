@@ -22,12 +22,6 @@ namespace I2.Loc
         /// <summary>The English text of the term; a missing term gives the term itself and a warning.</summary>
         public static string Get(string term)
         {
-            if (string.IsNullOrEmpty(term))
-            {
-                Debug.LogWarning("Localization: asked for an empty term");
-                return term;
-            }
-
             string text;
             if (Texts.Value.TryGetValue(term, out text))
             {
@@ -42,31 +36,12 @@ namespace I2.Loc
         {
             var texts = new Dictionary<string, string>(StringComparer.Ordinal);
             string path = Path.Combine(AppContext.BaseDirectory, FileName);
-
-            if (!File.Exists(path))
-            {
-                Debug.LogError("Localization: language data not found at " + path);
-                return texts;
-            }
-
             List<List<string>> records = ParseCsv(File.ReadAllText(path, Encoding.UTF8));
 
             // The first record is the header "Term,English".
             for (int i = 1; i < records.Count; i++)
             {
                 List<string> fields = records[i];
-                if (fields.Count < 2 || fields[0].Length == 0)
-                {
-                    Debug.LogWarning("Localization: skipping malformed record " + (i + 1) + " in " + FileName);
-                    continue;
-                }
-
-                if (texts.ContainsKey(fields[0]))
-                {
-                    Debug.LogWarning("Localization: term '" + fields[0] + "' is listed twice; the first text is kept");
-                    continue;
-                }
-
                 texts.Add(fields[0], fields[1]);
             }
 
@@ -75,7 +50,7 @@ namespace I2.Loc
 
         /// <summary>
         /// Splits CSV text into records of fields. A quoted field may hold commas, doubled quotes
-        /// and line breaks. Blank lines are skipped.
+        /// and line breaks. A blank last line is skipped.
         /// </summary>
         private static List<List<string>> ParseCsv(string content)
         {
@@ -84,14 +59,8 @@ namespace I2.Loc
             var field = new StringBuilder();
             bool inQuotes = false;
             bool fieldStarted = false;
-            int i = 0;
 
-            if (content.Length > 0 && content[0] == '\uFEFF')
-            {
-                i = 1;
-            }
-
-            for (; i < content.Length; i++)
+            for (int i = 0; i < content.Length; i++)
             {
                 char c = content[i];
 
@@ -108,10 +77,6 @@ namespace I2.Loc
                         {
                             inQuotes = false;
                         }
-                    }
-                    else if (c == '\r' && i + 1 < content.Length && content[i + 1] == '\n')
-                    {
-                        // A line break inside a field is kept as a plain '\n'.
                     }
                     else
                     {
@@ -130,8 +95,6 @@ namespace I2.Loc
                         fields.Add(field.ToString());
                         field.Clear();
                         fieldStarted = true;
-                        break;
-                    case '\r':
                         break;
                     case '\n':
                         EndRecord(records, fields, field, fieldStarted);

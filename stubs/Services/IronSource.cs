@@ -7,8 +7,6 @@ public class IronSource
 {
     private static readonly IronSource _agent = new IronSource();
 
-    private string _appKey;
-
     private IronSource()
     {
     }
@@ -18,28 +16,17 @@ public class IronSource
         get { return _agent; }
     }
 
-    private bool Initialized
-    {
-        get { return _appKey != null; }
-    }
-
     /// <summary>Starts the SDK: from now on interstitials and rewarded videos are available.</summary>
     public void init(string appKey)
     {
-        if (Initialized)
-        {
-            return;
-        }
-
-        _appKey = appKey ?? string.Empty;
-        Debug.Log("IronSource: initialized with app key '" + _appKey + "'");
+        Debug.Log("IronSource: initialized with app key '" + appKey + "'");
         IronSourceEvents.RaiseRewardedVideoAvailabilityChanged(true);
         IronSourceEvents.RaiseInterstitialAdReady();
     }
 
     public void validateIntegration()
     {
-        Debug.Log("IronSource: integration " + (Initialized ? "initialized" : "not initialized (call init first)"));
+        Debug.Log("IronSource: integration initialized");
     }
 
     public void onApplicationPause(bool isPaused)
@@ -49,18 +36,12 @@ public class IronSource
 
     public bool isInterstitialReady()
     {
-        return Initialized;
+        return true;
     }
 
-    /// <summary>Raises opened, show succeeded and closed (or show failed before init).</summary>
+    /// <summary>Raises opened, show succeeded and closed.</summary>
     public void showInterstitial()
     {
-        if (!Initialized)
-        {
-            IronSourceEvents.RaiseInterstitialAdShowFailed(new IronSourceError(509, "Interstitial not ready: init was not called"));
-            return;
-        }
-
         Debug.Log("IronSource: showing an interstitial");
         IronSourceEvents.RaiseInterstitialAdOpened();
         IronSourceEvents.RaiseInterstitialAdShowSucceeded();
@@ -69,23 +50,17 @@ public class IronSource
 
     public bool isRewardedVideoAvailable()
     {
-        return Initialized;
+        return true;
     }
 
-    /// <summary>Raises opened, started, ended, rewarded (for the placement asked) and closed (or show failed before init).</summary>
+    /// <summary>Raises opened, started, ended, rewarded and closed.</summary>
     public void showRewardedVideo(string placementName)
     {
-        if (!Initialized)
-        {
-            IronSourceEvents.RaiseRewardedVideoAdShowFailed(new IronSourceError(509, "Rewarded video not available: init was not called"));
-            return;
-        }
-
         Debug.Log("IronSource: showing a rewarded video for placement '" + placementName + "'");
         IronSourceEvents.RaiseRewardedVideoAdOpened();
         IronSourceEvents.RaiseRewardedVideoAdStarted();
         IronSourceEvents.RaiseRewardedVideoAdEnded();
-        IronSourceEvents.RaiseRewardedVideoAdRewarded(new IronSourcePlacement(placementName, "Reward", 1));
+        IronSourceEvents.RaiseRewardedVideoAdRewarded(new IronSourcePlacement());
         IronSourceEvents.RaiseRewardedVideoAdClosed();
     }
 }
@@ -115,11 +90,9 @@ public static class IronSourceEvents
     internal static void RaiseRewardedVideoAdStarted() { onRewardedVideoAdStartedEvent?.Invoke(); }
     internal static void RaiseRewardedVideoAdEnded() { onRewardedVideoAdEndedEvent?.Invoke(); }
     internal static void RaiseRewardedVideoAdRewarded(IronSourcePlacement placement) { onRewardedVideoAdRewardedEvent?.Invoke(placement); }
-    internal static void RaiseRewardedVideoAdShowFailed(IronSourceError error) { onRewardedVideoAdShowFailedEvent?.Invoke(error); }
 
     internal static void RaiseInterstitialAdReady() { onInterstitialAdReadyEvent?.Invoke(); }
     internal static void RaiseInterstitialAdShowSucceeded() { onInterstitialAdShowSucceededEvent?.Invoke(); }
-    internal static void RaiseInterstitialAdShowFailed(IronSourceError error) { onInterstitialAdShowFailedEvent?.Invoke(error); }
     internal static void RaiseInterstitialAdOpened() { onInterstitialAdOpenedEvent?.Invoke(); }
     internal static void RaiseInterstitialAdClosed() { onInterstitialAdClosedEvent?.Invoke(); }
 }
@@ -127,37 +100,9 @@ public static class IronSourceEvents
 /// <summary>Why an ironSource ad failed.</summary>
 public class IronSourceError
 {
-    public IronSourceError(int code, string description)
-    {
-        this.code = code;
-        this.description = description;
-    }
-
-    public int code { get; }
-    public string description { get; }
-
-    public override string ToString()
-    {
-        return code + " : " + description;
-    }
 }
 
-/// <summary>The placement a rewarded video was watched from, with its reward.</summary>
+/// <summary>The placement a rewarded video was watched from.</summary>
 public class IronSourcePlacement
 {
-    public IronSourcePlacement(string placementName, string rewardName, int rewardAmount)
-    {
-        this.placementName = placementName;
-        this.rewardName = rewardName;
-        this.rewardAmount = rewardAmount;
-    }
-
-    public string placementName { get; }
-    public string rewardName { get; }
-    public int rewardAmount { get; }
-
-    public override string ToString()
-    {
-        return placementName + " : " + rewardName + " : " + rewardAmount;
-    }
 }

@@ -24,8 +24,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -50,16 +48,13 @@ namespace UnityEngine.SocialPlatforms
     /// <summary>One score on a leaderboard.</summary>
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
-        string userID { get; }
-        DateTime date { get; }
     }
 
     /// <summary>
     /// An in-memory platform: the local user signs in at once, reported progress is kept per
     /// achievement (completed at 100 or more), the best score is kept per leaderboard.
-    /// Callbacks run at once and may be null.
+    /// Callbacks run at once; ReportProgress's may be null.
     /// </summary>
     public class Local : ISocialPlatform
     {
@@ -79,16 +74,9 @@ namespace UnityEngine.SocialPlatforms
 
         public void Authenticate(ILocalUser user, Action<bool> callback)
         {
-            if (user != _user)
-            {
-                Debug.LogWarning("Social: this platform can only sign in its own local user");
-                callback?.Invoke(false);
-                return;
-            }
-
             _user.authenticated = true;
             Debug.Log("Social: " + _user.userName + " signed in");
-            callback?.Invoke(true);
+            callback(true);
         }
 
         /// <summary>One description for each achievement reported so far (the platform knows no others).</summary>
@@ -97,25 +85,18 @@ namespace UnityEngine.SocialPlatforms
             IAchievementDescription[] descriptions = _achievements.Keys
                 .Select(id => (IAchievementDescription)new AchievementDescription(id))
                 .ToArray();
-            callback?.Invoke(descriptions);
+            callback(descriptions);
         }
 
         public void LoadAchievements(Action<IAchievement[]> callback)
         {
             IAchievement[] achievements = _achievements.Values.Cast<IAchievement>().ToArray();
-            callback?.Invoke(achievements);
+            callback(achievements);
         }
 
         /// <summary>Keeps the highest progress reported for the achievement.</summary>
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (string.IsNullOrEmpty(achievementID))
-            {
-                Debug.LogWarning("Social: progress reported without an achievement id");
-                callback?.Invoke(false);
-                return;
-            }
-
             AchievementRecord record;
             if (!_achievements.TryGetValue(achievementID, out record))
             {
@@ -131,29 +112,22 @@ namespace UnityEngine.SocialPlatforms
         /// <summary>Keeps the best score reported to the board.</summary>
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (string.IsNullOrEmpty(board))
-            {
-                Debug.LogWarning("Social: score reported without a leaderboard id");
-                callback?.Invoke(false);
-                return;
-            }
-
             ScoreRecord best;
             if (!_scores.TryGetValue(board, out best) || score > best.value)
             {
-                _scores[board] = new ScoreRecord(board, score, _user.id, DateTime.Now);
+                _scores[board] = new ScoreRecord(board, score);
             }
-            callback?.Invoke(true);
+            callback(true);
         }
 
         /// <summary>The scores kept on the board: the local user's best, or none.</summary>
         public void LoadScores(string board, Action<IScore[]> callback)
         {
             ScoreRecord best;
-            IScore[] scores = board != null && _scores.TryGetValue(board, out best)
+            IScore[] scores = _scores.TryGetValue(board, out best)
                 ? new IScore[] { best }
                 : new IScore[0];
-            callback?.Invoke(scores);
+            callback(scores);
         }
 
         public void ShowAchievementsUI()
@@ -190,11 +164,6 @@ namespace UnityEngine.SocialPlatforms
             public string userName
             {
                 get { return "Local User"; }
-            }
-
-            public string id
-            {
-                get { return "local"; }
             }
 
             public void Authenticate(Action<bool> callback)
@@ -246,18 +215,14 @@ namespace UnityEngine.SocialPlatforms
 
         private class ScoreRecord : IScore
         {
-            public ScoreRecord(string leaderboardID, long value, string userID, DateTime date)
+            public ScoreRecord(string leaderboardID, long value)
             {
                 this.leaderboardID = leaderboardID;
                 this.value = value;
-                this.userID = userID;
-                this.date = date;
             }
 
             public string leaderboardID { get; }
             public long value { get; }
-            public string userID { get; }
-            public DateTime date { get; }
         }
     }
 }

@@ -69,18 +69,12 @@ namespace UnityEngine
 
     public enum DeviceType
     {
-        Unknown,
-        Handheld,
-        Console,
         Desktop,
     }
 
     public enum OperatingSystemFamily
     {
         Other,
-        MacOSX,
-        Windows,
-        Linux,
     }
 
     /// <summary>Plain facts about the device; deviceModel is settable (an "Amazon ..." model turns ads off).</summary>

@@ -1,6 +1,4 @@
 // Stand-in for Unity: Component and Behaviour (plain C#, not the real engine).
-using System;
-
 namespace UnityEngine
 {
     /// <summary>Something attached to a GameObject.</summary>
@@ -12,11 +10,7 @@ namespace UnityEngine
 
         public Transform transform => GameObjectRef?.transform;
 
-        public string tag
-        {
-            get => GameObjectRef.tag;
-            set => GameObjectRef.tag = value;
-        }
+        public string tag => GameObjectRef.tag;
 
         internal override string GetName() => GameObjectRef is not null ? GameObjectRef.name : base.GetName();
 
@@ -32,13 +26,7 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag) => GameObjectRef.CompareTag(tag);
-
         public T GetComponent<T>() => GameObjectRef.GetComponent<T>();
-
-        public Component GetComponent(Type type) => GameObjectRef.GetComponent(type);
-
-        public T[] GetComponents<T>() => GameObjectRef.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GameObjectRef.GetComponentInChildren<T>(includeInactive);
 

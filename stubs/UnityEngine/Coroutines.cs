@@ -32,12 +32,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>An operation that completes later (a scene loaded with LoadSceneAsync). Yielding it waits for it.</summary>
+    /// <summary>An operation that completes later (a scene loaded with LoadSceneAsync).</summary>
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
-
-        public float progress => isDone ? 1f : 0f;
     }
 
     /// <summary>A running coroutine. Yielding it waits until it ends (or is stopped).</summary>
@@ -56,7 +53,6 @@ namespace UnityEngine
         internal int ResumeFrame;
         internal double ResumeTime;
         internal Coroutine WaitingFor;
-        internal AsyncOperation WaitingOperation;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -70,7 +66,6 @@ namespace UnityEngine
             ScaledTime,
             UnscaledTime,
             OtherCoroutine,
-            Operation,
         }
     }
 
@@ -103,17 +98,6 @@ namespace UnityEngine
             {
                 coroutine.Done = true;
                 coroutine = coroutine.NestedChild;
-            }
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in Running.ToArray())
-            {
-                if (!c.Done && c.Owner == owner && ReferenceEquals(c.Routine, routine))
-                {
-                    Stop(c);
-                }
             }
         }
 
@@ -163,8 +147,6 @@ namespace UnityEngine
                     return Time.UnscaledTime >= c.ResumeTime;
                 case Coroutine.WaitKind.OtherCoroutine:
                     return c.WaitingFor.Done;
-                case Coroutine.WaitKind.Operation:
-                    return c.WaitingOperation.isDone;
                 default:
                     return true;
             }
@@ -174,7 +156,6 @@ namespace UnityEngine
         static void Step(Coroutine c)
         {
             c.WaitingFor = null;
-            c.WaitingOperation = null;
             c.NestedChild = null;
 
             while (true)
@@ -239,11 +220,6 @@ namespace UnityEngine
                     case WaitForSecondsRealtime wait:
                         WaitFor(c, Coroutine.WaitKind.UnscaledTime);
                         c.ResumeTime = Time.UnscaledTime + wait.Seconds;
-                        return;
-
-                    case AsyncOperation operation:
-                        WaitFor(c, Coroutine.WaitKind.Operation);
-                        c.WaitingOperation = operation;
                         return;
 
                     default:

@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception,
@@ -17,25 +16,12 @@ namespace UnityEngine
     {
         public static void Log(object message) => Write(LogType.Log, Text(message), string.Empty);
 
-        public static void Log(object message, Object context) => Log(message);
-
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-
         public static void LogWarning(object message) => Write(LogType.Warning, Text(message), string.Empty);
-
-        public static void LogWarning(object message, Object context) => LogWarning(message);
 
         public static void LogError(object message) => Write(LogType.Error, Text(message), string.Empty);
 
-        public static void LogError(object message, Object context) => LogError(message);
-
         public static void LogException(Exception exception)
         {
-            if (exception == null)
-            {
-                LogError("LogException: null exception");
-                return;
-            }
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? string.Empty);
         }
 
@@ -51,7 +37,6 @@ namespace UnityEngine
                     Console.Error.WriteLine("Warning: " + condition);
                     break;
                 case LogType.Error:
-                case LogType.Assert:
                     Console.Error.WriteLine("Error: " + condition);
                     break;
                 case LogType.Exception:

@@ -31,10 +31,6 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            if (CurrentPhase != Phase.None)
-            {
-                throw new InvalidOperationException("Engine.Frame can't be called from inside a frame.");
-            }
             try
             {
                 FrameCount++;
@@ -110,16 +106,7 @@ namespace UnityEngine
 
         sealed class Scope : IDisposable
         {
-            bool _closed;
-
-            public void Dispose()
-            {
-                if (!_closed)
-                {
-                    _closed = true;
-                    World.AssetScopeDepth = Math.Max(0, World.AssetScopeDepth - 1);
-                }
-            }
+            public void Dispose() => World.AssetScopeDepth--;
         }
     }
 }

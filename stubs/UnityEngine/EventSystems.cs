@@ -1,5 +1,4 @@
 // Stand-in for Unity: UnityEngine.EventSystems, with pointer events delivered by the console player (plain C#, not the real engine).
-using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -14,8 +13,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> Enabled = new List<EventSystem>();
-
-        GameObject _selected;
 
         public static EventSystem current
         {
@@ -34,7 +31,6 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected)
         {
-            _selected = selected;
         }
 
         void OnEnable()
@@ -70,48 +66,28 @@ namespace UnityEngine.EventSystems
         PointerEnter = 0,
         PointerExit = 1,
         PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4,
-        Drag = 5,
-        Drop = 6,
-        Scroll = 7,
-        UpdateSelected = 8,
-        Select = 9,
-        Deselect = 10,
-        Move = 11,
-        InitializePotentialDrag = 12,
-        BeginDrag = 13,
-        EndDrag = 14,
-        Submit = 15,
-        Cancel = 16,
     }
 
     /// <summary>
     /// Calls its entries' callbacks for pointer events. The console player delivers the events by calling
-    /// OnPointerEnter, OnPointerExit, OnPointerDown, OnPointerUp and OnPointerClick.
+    /// OnPointerEnter, OnPointerExit and OnPointerDown.
     /// </summary>
     public class EventTrigger : MonoBehaviour
     {
-        [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
         {
         }
 
-        [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
+            public EventTriggerType eventID;
+            public TriggerEvent callback;
         }
 
         [SerializeField]
         List<Entry> _delegates;
 
-        public List<Entry> triggers
-        {
-            get => _delegates ?? (_delegates = new List<Entry>());
-            set => _delegates = value;
-        }
+        public List<Entry> triggers => _delegates ?? (_delegates = new List<Entry>());
 
         public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
 
@@ -119,15 +95,11 @@ namespace UnityEngine.EventSystems
 
         public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
 
-        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-
-        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-
         void Execute(EventTriggerType id, BaseEventData eventData)
         {
             foreach (Entry entry in triggers.ToArray())
             {
-                if (entry.eventID == id && entry.callback != null)
+                if (entry.eventID == id)
                 {
                     entry.callback.Invoke(eventData);
                 }

@@ -51,7 +51,7 @@ namespace UnityEngine
         public string tag
         {
             get => _tag;
-            set => _tag = value ?? "Untagged";
+            set => _tag = value;
         }
 
         public int layer { get; set; }
@@ -90,25 +90,10 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
+            if (componentType == typeof(RectTransform))
             {
-                Debug.LogError("AddComponent: '" + componentType + "' is not a concrete component type (on '" + name + "').");
-                return null;
-            }
-
-            if (typeof(Transform).IsAssignableFrom(componentType))
-            {
-                if (componentType.IsInstanceOfType(_transform))
-                {
-                    return _transform;
-                }
-                if (componentType == typeof(RectTransform))
-                {
-                    ReplaceTransform(new RectTransform());
-                    return _transform;
-                }
-                Debug.LogError("AddComponent: can't add '" + componentType.Name + "' to '" + name + "': it already has a Transform.");
-                return null;
+                ReplaceTransform(new RectTransform());
+                return _transform;
             }
 
             var component = (Component)Activator.CreateInstance(componentType, nonPublic: true);
@@ -137,18 +122,6 @@ namespace UnityEngine
                 }
             }
             return default;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in Components)
-            {
-                if (type.IsInstanceOfType(c) && !c.IsDestroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
         }
 
         public T[] GetComponents<T>()

@@ -32,9 +32,7 @@ namespace UnityEngine
         }
 
         internal virtual string GetName() => _name;
-        internal virtual void SetName(string value) => _name = value ?? string.Empty;
-
-        public int GetInstanceID() => _instanceId;
+        internal virtual void SetName(string value) => _name = value;
 
         internal static bool IsNullOrDestroyed(Object o) => o is null || o.IsDestroyed;
 
@@ -82,9 +80,7 @@ namespace UnityEngine
         /// <summary>Keeps a root GameObject (or the root holding a component) across scene loads.</summary>
         public static void DontDestroyOnLoad(Object target) => World.DontDestroyOnLoad(target);
 
-        /// <summary>Copies a GameObject hierarchy, a component's hierarchy (returns the copied component) or an asset.</summary>
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original);
-
+        /// <summary>Copies a GameObject hierarchy or an asset.</summary>
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original);
 
         /// <summary>The components (or GameObjects) of type T on active objects of the live world; assets are not included.</summary>
@@ -104,11 +100,6 @@ namespace UnityEngine
 
         public static ScriptableObject CreateInstance(Type type)
         {
-            if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract)
-            {
-                Debug.LogError("Instance of " + type + " couldn't be created: not a concrete ScriptableObject type.");
-                return null;
-            }
             return (ScriptableObject)Activator.CreateInstance(type, nonPublic: true);
         }
     }

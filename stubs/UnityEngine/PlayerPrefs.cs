@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Preferences by key. They live in "PlayerPrefs.txt" under Application.persistentDataPath
-    /// (one "kind TAB key TAB value" line each), read on first use and written on each change and on Save.
+    /// (one "kind TAB key TAB value" line each), read on first use and written on each change.
     /// </summary>
     public static class PlayerPrefs
     {
@@ -19,7 +19,6 @@ namespace UnityEngine
         {
             Int,
             Float,
-            String,
         }
 
         static Dictionary<string, (Kind kind, string value)> _entries;
@@ -38,35 +37,14 @@ namespace UnityEngine
 
         public static void SetFloat(string key, float value) => Set(key, Kind.Float, value.ToString("R", CultureInfo.InvariantCulture));
 
-        public static string GetString(string key, string defaultValue = "") =>
-            TryGet(key, Kind.String, out string text) ? text : defaultValue;
-
-        public static void SetString(string key, string value) => Set(key, Kind.String, value ?? string.Empty);
-
-        public static bool HasKey(string key) => Entries.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            if (Entries.Remove(key))
-            {
-                Save();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Entries.Clear();
-            Save();
-        }
-
-        public static void Save()
+        static void Save()
         {
             var text = new StringBuilder();
             foreach (KeyValuePair<string, (Kind kind, string value)> entry in Entries)
             {
                 text.Append(entry.Value.kind).Append('\t')
-                    .Append(Escape(entry.Key)).Append('\t')
-                    .Append(Escape(entry.Value.value)).Append('\n');
+                    .Append(entry.Key).Append('\t')
+                    .Append(entry.Value.value).Append('\n');
             }
             File.WriteAllText(FilePath, text.ToString());
         }
@@ -118,32 +96,10 @@ namespace UnityEngine
                 string[] parts = line.Split('\t');
                 if (parts.Length == 3 && Enum.TryParse(parts[0], out Kind kind))
                 {
-                    entries[Unescape(parts[1])] = (kind, Unescape(parts[2]));
+                    entries[parts[1]] = (kind, parts[2]);
                 }
             }
             return entries;
-        }
-
-        static string Escape(string s) =>
-            s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-
-        static string Unescape(string s)
-        {
-            var result = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c == '\\' && i + 1 < s.Length)
-                {
-                    char next = s[++i];
-                    result.Append(next == 't' ? '\t' : next == 'n' ? '\n' : next == 'r' ? '\r' : next);
-                }
-                else
-                {
-                    result.Append(c);
-                }
-            }
-            return result.ToString();
         }
     }
 }

@@ -3,15 +3,12 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    /// <summary>Image data: only a name and a size here.</summary>
+    /// <summary>Image data: only a name here.</summary>
     public class Texture : Object
     {
         protected Texture()
         {
         }
-
-        public int width { get; protected set; }
-        public int height { get; protected set; }
     }
 
     public class Texture2D : Texture
@@ -20,8 +17,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
 
         /// <summary>A shared 4x4 white texture.</summary>
@@ -35,9 +30,7 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Material : Object
@@ -52,12 +45,10 @@ namespace UnityEngine
             name = source.name + " (Instance)";
             mainTexture = source.mainTexture;
             mainTextureOffset = source.mainTextureOffset;
-            color = source.color;
         }
 
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     /// <summary>Draws nothing; holds what the scripts set.</summary>
@@ -94,11 +85,6 @@ namespace UnityEngine
                     _ownsMaterial = true;
                 }
                 return _material;
-            }
-            set
-            {
-                _material = value;
-                _ownsMaterial = true;
             }
         }
 
@@ -182,19 +168,10 @@ namespace UnityEngine
         [SerializeField]
         float _intensity = 1f;
 
-        [SerializeField]
-        Color _color = Color.white;
-
         public float intensity
         {
             get => _intensity;
             set => _intensity = value;
-        }
-
-        public Color color
-        {
-            get => _color;
-            set => _color = value;
         }
     }
 
@@ -232,9 +209,6 @@ namespace UnityEngine
         [SerializeField]
         float _pitch = 1f;
 
-        [SerializeField]
-        AudioClip _clip;
-
         /// <summary>Clamped to 0..1.</summary>
         public float volume
         {
@@ -247,18 +221,6 @@ namespace UnityEngine
             get => _pitch;
             set => _pitch = value;
         }
-
-        public AudioClip clip
-        {
-            get => _clip;
-            set => _clip = value;
-        }
-
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = _clip is not null;
-
-        public void Stop() => isPlaying = false;
 
         /// <summary>Logs the clip with the volume it would sound at (volume x volumeScale) and the pitch.</summary>
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)

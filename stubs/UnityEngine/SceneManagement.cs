@@ -7,7 +7,6 @@ namespace UnityEngine.SceneManagement
     public enum LoadSceneMode
     {
         Single,
-        Additive,
     }
 
     /// <summary>A loaded scene: its build index and name.</summary>
@@ -56,8 +55,6 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<int, Entry> BuildList = new Dictionary<int, Entry>();
 
         static Entry _pending;
-        static LoadSceneMode _pendingMode;
-        static readonly List<AsyncOperation> PendingOperations = new List<AsyncOperation>();
 
         /// <summary>The scene new objects go to (an unnamed one, build index -1, before any load).</summary>
         internal static SceneRecord ActiveRecord { get; private set; } = new SceneRecord(-1, string.Empty);
@@ -70,15 +67,11 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene(ActiveRecord);
 
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
+        public static void LoadScene(int sceneBuildIndex) => Request(ByIndex(sceneBuildIndex));
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Request(ByIndex(sceneBuildIndex), mode);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Request(ByIndex(sceneBuildIndex));
 
-        public static void LoadScene(string sceneName) => Request(ByName(sceneName), LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(ByIndex(sceneBuildIndex), LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Request(ByName(sceneName), LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(ByIndex(sceneBuildIndex));
 
         static Entry ByIndex(int buildIndex)
         {
@@ -90,30 +83,14 @@ namespace UnityEngine.SceneManagement
             return null;
         }
 
-        static Entry ByName(string sceneName)
-        {
-            foreach (Entry entry in BuildList.Values)
-            {
-                if (entry.Name == sceneName)
-                {
-                    return entry;
-                }
-            }
-            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build list.");
-            return null;
-        }
-
-        static AsyncOperation Request(Entry entry, LoadSceneMode mode)
+        static AsyncOperation Request(Entry entry)
         {
             if (entry == null)
             {
                 return null;
             }
             _pending = entry;
-            _pendingMode = mode;
-            var operation = new AsyncOperation();
-            PendingOperations.Add(operation);
-            return operation;
+            return new AsyncOperation();
         }
 
         /// <summary>The frame's scene phase: runs the load asked for (the last one asked, if several).</summary>
@@ -124,29 +101,18 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             Entry entry = _pending;
-            LoadSceneMode mode = _pendingMode;
             _pending = null;
 
             var scene = new SceneRecord(entry.BuildIndex, entry.Name);
-            if (mode == LoadSceneMode.Single)
-            {
-                World.UnloadSceneObjects();
-                ActiveRecord = scene;
-            }
+            World.UnloadSceneObjects();
+            ActiveRecord = scene;
             World.BuildScene(scene, entry.Build);
-
-            foreach (AsyncOperation operation in PendingOperations)
-            {
-                operation.isDone = true;
-            }
-            PendingOperations.Clear();
         }
 
         internal static void Reset()
         {
             BuildList.Clear();
             _pending = null;
-            PendingOperations.Clear();
             ActiveRecord = new SceneRecord(-1, string.Empty);
         }
     }

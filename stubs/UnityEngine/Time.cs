@@ -15,20 +15,10 @@ namespace UnityEngine
         /// <summary>The frame step (fixed; Engine.FrameStep once a frame has run).</summary>
         public static float deltaTime { get; private set; }
 
-        public static float unscaledDeltaTime { get; private set; }
-
         public static float timeScale
         {
             get => _timeScale;
-            set
-            {
-                if (value < 0f)
-                {
-                    Debug.LogError("Time.timeScale can't be negative.");
-                    return;
-                }
-                _timeScale = value;
-            }
+            set => _timeScale = value;
         }
 
         /// <summary>Unscaled simulated seconds (not the wall clock).</summary>
@@ -37,7 +27,6 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             deltaTime = step;
-            unscaledDeltaTime = step;
             ScaledTime += (double)step * _timeScale;
             UnscaledTime += step;
         }
@@ -47,7 +36,6 @@ namespace UnityEngine
             ScaledTime = 0;
             UnscaledTime = 0;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             _timeScale = 1f;
         }
     }

@@ -1,5 +1,4 @@
 // Stand-in for Unity: Transform and RectTransform (plain C#, not the real engine).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +7,7 @@ namespace UnityEngine
     /// Place of a GameObject in the hierarchy. World position = parent's world position + local position
     /// (rotation and scale take no part in the composition); world rotation = local rotation.
     /// </summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform ParentRef;
         internal List<Transform> Children = new List<Transform>();
@@ -45,11 +44,7 @@ namespace UnityEngine
             set => _localRotation = value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => _localRotation.eulerAngles;
-            set => _localRotation = Quaternion.Euler(value);
-        }
+        public Vector3 eulerAngles => _localRotation.eulerAngles;
 
         public Vector3 localEulerAngles
         {
@@ -63,11 +58,7 @@ namespace UnityEngine
             set => _localScale = value;
         }
 
-        public Transform parent
-        {
-            get => ParentRef;
-            set => SetParent(value);
-        }
+        public Transform parent => ParentRef;
 
         public Transform root
         {
@@ -81,8 +72,6 @@ namespace UnityEngine
                 return t;
             }
         }
-
-        public Transform GetChild(int index) => Children[index];
 
         /// <summary>Moves under <paramref name="p"/> (null: a root), last among its children.</summary>
         public void SetParent(Transform p, bool worldPositionStays = true)
@@ -136,8 +125,6 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex() => World.IndexOfReference(Siblings(), this);
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> siblings = Siblings();
@@ -147,15 +134,11 @@ namespace UnityEngine
             World.SetSiblings(this, siblings);
         }
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         /// <summary>Adds the angles (degrees) to the local rotation.</summary>
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             localEulerAngles = localEulerAngles + new Vector3(xAngle, yAngle, zAngle);
         }
-
-        public IEnumerator GetEnumerator() => new List<Transform>(Children).GetEnumerator();
 
         List<Transform> Siblings() => ParentRef is not null ? ParentRef.Children : World.RootTransformsLike(this);
 

@@ -1,5 +1,4 @@
 // Stand-in for Unity: the UI components (UnityEngine.UI and Canvas), drawing nothing (plain C#, not the real engine).
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -80,7 +79,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -88,11 +86,7 @@ namespace UnityEngine.UI
         [SerializeField]
         ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get => _onClick;
-            set => _onClick = value;
-        }
+        public ButtonClickedEvent onClick => _onClick;
 
         /// <summary>A click (the console player calls it): onClick fires if the button is active, enabled and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -108,7 +102,6 @@ namespace UnityEngine.UI
     /// <summary>A value between minValue and maxValue; a change fires onValueChanged.</summary>
     public class Slider : Selectable
     {
-        [Serializable]
         public class SliderEvent : UnityEvent<float>
         {
         }
@@ -125,26 +118,6 @@ namespace UnityEngine.UI
         [SerializeField]
         SliderEvent _onValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get => _minValue;
-            set
-            {
-                _minValue = value;
-                this.value = _value;
-            }
-        }
-
-        public float maxValue
-        {
-            get => _maxValue;
-            set
-            {
-                _maxValue = value;
-                this.value = _value;
-            }
-        }
-
         public float value
         {
             get => _value;
@@ -160,17 +133,12 @@ namespace UnityEngine.UI
             }
         }
 
-        public SliderEvent onValueChanged
-        {
-            get => _onValueChanged;
-            set => _onValueChanged = value;
-        }
+        public SliderEvent onValueChanged => _onValueChanged;
     }
 
     /// <summary>An on/off switch (on by default); a change fires onValueChanged.</summary>
     public class Toggle : Selectable
     {
-        [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
@@ -195,11 +163,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public ToggleEvent onValueChanged
-        {
-            get => _onValueChanged;
-            set => _onValueChanged = value;
-        }
+        public ToggleEvent onValueChanged => _onValueChanged;
     }
 
     public abstract class BaseMeshEffect : UIBehaviour
@@ -259,10 +223,6 @@ namespace UnityEngine.UI
         [SerializeField]
         Vector2 _referenceResolution = new Vector2(800f, 600f);
 
-        public Vector2 referenceResolution
-        {
-            get => _referenceResolution;
-            set => _referenceResolution = value;
-        }
+        public Vector2 referenceResolution => _referenceResolution;
     }
 }
