@@ -10,12 +10,6 @@ public class GameJobTests : GameTest
 {
     private static GameManager.GameState State => GameManager.Instance.State;
 
-    private static void SetNumber(FlipCard card, int number)
-    {
-        card.Number = number;
-        card.SetAppearance();
-    }
-
     private void WaitForTurn()
     {
         WaitUntil(() => State != GameManager.GameState.Comparing && GameManager.Instance.GameBoard.CardsDoneMoving());

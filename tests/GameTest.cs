@@ -86,6 +86,12 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    protected static void SetNumber(FlipCard card, int number)
+    {
+        card.Number = number;
+        card.SetAppearance();
+    }
+
     protected static string PathOf(Component component)
     {
         return ConsolePlayer.PathOf(component.transform);

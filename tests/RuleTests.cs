@@ -40,11 +40,8 @@ public class RuleTests : GameTest
     {
         GameArbiter board = Board(1, 0, 0, 0);
         FlipCard handCard = board.Hand.Cards[board.Hand.Cards.Count - 1];
-        FlipCard pileCard = board.GetPile(3).GetTopCard();
-        handCard.Number = hand;
-        handCard.SetAppearance();
-        pileCard.Number = pile;
-        pileCard.SetAppearance();
+        SetNumber(handCard, hand);
+        SetNumber(board.GetPile(3).GetTopCard(), pile);
 
         Run("click " + PathOf(handCard), "click Pile 3");
         WaitUntil(() => GameManager.Instance.State == GameManager.GameState.PushOrStop
@@ -70,11 +67,8 @@ public class RuleTests : GameTest
         GameArbiter board = Board(1, 0, 0, 0);
         FlipCard handCard = board.Hand.Cards[board.Hand.Cards.Count - 1];
         handCard.Boost = boost;
-        handCard.Number = 14;
-        handCard.SetAppearance();
-        FlipCard pileCard = board.GetPile(3).GetTopCard();
-        pileCard.Number = 3;
-        pileCard.SetAppearance();
+        SetNumber(handCard, 14);
+        SetNumber(board.GetPile(3).GetTopCard(), 3);
         board.GetPile(3).PileBonus = Pile.PileBonusType.None;
 
         Run("click " + PathOf(handCard), "click Pile 3");
@@ -131,8 +125,7 @@ public class RuleTests : GameTest
         Assert.Equal(8, board.Hand.GetCount());
 
         FlipCard handCard = board.Hand.Cards[board.Hand.Cards.Count - 1];
-        handCard.Number = 14;
-        handCard.SetAppearance();
+        SetNumber(handCard, 14);
         Run("click " + PathOf(handCard), "click Pile 4");
         WaitUntil(() => GameManager.Instance.State == GameManager.GameState.PushOrStop && board.CardsDoneMoving());
         Run("click CashInButton");
