@@ -161,6 +161,8 @@ public class GameJobTests : GameTest
         GameArbiter board = StartGame();
         WaitForTurn();
         Log.Clear();
+        // A die smaller than one still ends its flips.
+        GameObject.Find("DiceFlipCard").transform.localScale = new Vector3(0.8f, 0.8f, 1f);
 
         Run("click Hand", "click DiceFlipCard");
         WaitUntil(() => State == GameManager.GameState.WaitingForPlayer && board.CardsDoneMoving());

@@ -13,15 +13,20 @@ public class VisualComponentTests : GameTest
     [Fact]
     public void ScalerPulseGrowsToItsMaxThenBack()
     {
-        Scaler scaler = Node(typeof(Scaler)).GetComponent<Scaler>();
+        GameObject node = new GameObject("Node");
+        node.transform.localScale = new Vector3(2f, 2f, 2f);
+        Scaler scaler = node.AddComponent<Scaler>();
         scaler.MaxScale = 1.5f;
         scaler.PulseDuration = 1f;
+        node.SetActive(false);
+        node.SetActive(true);
+        Assert.Equal(2f, scaler.transform.localScale.x);
 
         scaler.Pulse();
         Engine.RunSeconds(0.5f);
-        Assert.Equal(1.5f, scaler.transform.localScale.x, 2);
+        Assert.Equal(3f, scaler.transform.localScale.x, 2);
         Engine.RunSeconds(0.6f);
-        Assert.Equal(1f, scaler.transform.localScale.x, 3);
+        Assert.Equal(2f, scaler.transform.localScale.x, 3);
     }
 
     [Fact]
@@ -32,6 +37,13 @@ public class VisualComponentTests : GameTest
 
         Engine.RunSeconds(0.6f);
         Assert.Equal(0f, node.GetComponent<Image>().color.a);
+
+        // Stopped mid-pulse, the colour stays white.
+        node.GetComponent<Fader>().PulseColor(0.5f, Color.white, Color.red, 1);
+        Engine.RunSeconds(0.3f);
+        node.GetComponent<Fader>().StopColorLerp();
+        Engine.RunSeconds(0.2f);
+        Assert.True(node.GetComponent<Image>().color == Color.white);
     }
 
     [Fact]
@@ -54,17 +66,20 @@ public class VisualComponentTests : GameTest
     public void LerperAndGlintMoveToTheirEnd()
     {
         Lerper lerper = Node(typeof(Lerper)).GetComponent<Lerper>();
+        Lerper easeIn = Node(typeof(Lerper)).GetComponent<Lerper>();
         GlintScript glint = Node(typeof(Image), typeof(Lerper), typeof(GlintScript)).GetComponent<GlintScript>();
         Image glintImage = glint.GetComponent<Image>();
         Assert.False(glintImage.enabled);
 
         lerper.Begin(Lerper.LerpStyle.EaseOut, Vector3.up, Vector3.zero, 4f);
+        easeIn.Begin(Lerper.LerpStyle.EaseIn, Vector3.up, Vector3.zero, 4f);
         glint.Begin(-10f, 15f);
         Engine.RunSeconds(0.5f);
+        Assert.InRange(easeIn.transform.position.y, 0.1f, 2f);
         Assert.True(glintImage.enabled);
         Assert.InRange(glint.transform.position.x, -9.9f, 4.9f);
         Engine.RunSeconds(0.6f);
-        Assert.True(lerper.transform.position == new Vector3(0f, 4f, 0f));
+        Assert.True(lerper.transform.position == new Vector3(0f, 4f, 0f) && easeIn.transform.position == lerper.transform.position);
         Assert.Equal(5f, glint.transform.position.x, 3);
     }
 
@@ -89,6 +104,9 @@ public class VisualComponentTests : GameTest
         Engine.RunSeconds(1f);
         Assert.InRange(lantern.intensity, 1f, peak - 0.5f);
         Assert.True(surface.mainTextureOffset == offset);
+        // The eye bobs about where it started.
+        Engine.RunSeconds(3f);
+        Assert.InRange(eye.position.y, -0.035f, 0f);
     }
 
     [Fact]

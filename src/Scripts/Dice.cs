@@ -199,7 +199,7 @@ public class Dice : MonoBehaviour
         FlippedSprite = GameManager.Instance.GameBoard.GetComponent<DiceSkin>().DiceSides[Number-1];
         this.gameObject.GetComponent<Image>().sprite = FlippedSprite;
         startTime = Time.time;
-        while (scale.x < 1.0f)
+        while (scale.x < startScale.x)
         {
             yield return null;
             float t = (Time.time - startTime);
@@ -235,7 +235,7 @@ public class Dice : MonoBehaviour
         }
 
         startTime = Time.time;
-        while (scale.x < 1.0f)
+        while (scale.x < startScale.x)
         {
             yield return null;
             float t = (Time.time - startTime);

@@ -118,7 +118,11 @@ public class EyeScript : MonoBehaviour
 
             float time = (Time.time - startTime) / BobSpeed;
             
-            targetPosition = (Vector2) targetTransform.position + targetOffset;
+            // The eye's own transform moves with the eye: its target stays where the step began.
+            if (targetTransform != transform)
+            {
+                targetPosition = (Vector2) targetTransform.position + targetOffset;
+            }
             Vector3 currentPosition = new Vector3(Mathf.SmoothStep(startPosition.x, targetPosition.x, time), Mathf.SmoothStep(startPosition.y, targetPosition.y, time), zPos);
             transform.position = currentPosition;
         }

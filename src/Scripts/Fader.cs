@@ -132,6 +132,7 @@ public class Fader : MonoBehaviour
 	{
         yield return DoColorLerp(duration, startColor, endColor,pAlpha);
         yield return DoColorLerp(duration, endColor, startColor,pAlpha);
+        _colorLerpCoroutine = null;
     }
 
     public void BounceColor(float duration, Color startColor, Color endColor, float pAlpha = -1)
@@ -311,6 +312,7 @@ public class Fader : MonoBehaviour
 
         if (_colorLerpCoroutine != null)
         {
+            StopCoroutine(_colorLerpCoroutine);
             _colorLerpCoroutine = null;
             for (int i = 0; i < _childGraphics.Length; i++)
             {

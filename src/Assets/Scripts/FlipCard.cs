@@ -170,7 +170,7 @@ public class FlipCard : MonoBehaviour
 		_upperLeftText.color = ThemeManager.Instance.CardTextColor;
 		_centerText.color = ThemeManager.Instance.CardTextColor;
 		_outline.effectColor = ThemeManager.Instance.OutlineColor;
-		Icon.color = ThemeManager.Instance.CardIconBasicColor;
+		if ( Icon ) { Icon.color = ThemeManager.Instance.CardIconBasicColor; }
 
 
 		switch ( Number )
@@ -184,7 +184,7 @@ public class FlipCard : MonoBehaviour
 				_upperLeftText.text = ScriptLocalization.Get("D");  
 				_upperLeftText.color = ThemeManager.Instance.CardSpecialColor;
 				_centerText.color = ThemeManager.Instance.CardSpecialColor;
-				Icon.color = Color.white;
+				if ( Icon ) { Icon.color = Color.white; }
 				if(IsFlipped) { _outline.effectColor = ThemeManager.Instance.CardSpecialColor; }
 				break;
 		}
@@ -194,7 +194,7 @@ public class FlipCard : MonoBehaviour
 			_outline.effectColor = ThemeManager.Instance.CardSpecialColor;
 			_upperLeftText.color = ThemeManager.Instance.CardSpecialColor;
 			_centerText.color = ThemeManager.Instance.CardSpecialColor;
-			Icon.color = Color.white;
+			if ( Icon ) { Icon.color = Color.white; }
 			switch (Boost)
 			{
 				case BoostType.Bomb:  
@@ -224,7 +224,7 @@ public class FlipCard : MonoBehaviour
 			{
 				Icon.enabled = true;
 			}
-			else
+			else if ( Icon )
 			{
 				Icon.enabled = false;
 			}
@@ -235,7 +235,7 @@ public class FlipCard : MonoBehaviour
 
 			_centerText.enabled = false;
 			_upperLeftText.enabled = false;
-			Icon.enabled = false;
+			if ( Icon ) { Icon.enabled = false; }
 		}
 	}
 
@@ -500,18 +500,17 @@ public class FlipCard : MonoBehaviour
 			float time = (Time.time - startTime) / ( totalMoveTime + moveTimeVariance);
 			targetPosition = (Vector2)targetTransform.position + targetOffset;
 
-			Vector2 currentPosition;
-			currentPosition.x = Mathf.SmoothStep( startPosition.x, targetPosition.x, time );
-			currentPosition.y = Mathf.SmoothStep( startPosition.y, targetPosition.y, time );
-
-			transform.position = currentPosition;
-
-			
 			if ( targetTransform.gameObject.layer != gameObject.layer )
 			{
 				targetPosition = MainToUICamera(targetPosition);
 
 			}
+
+			Vector2 currentPosition;
+			currentPosition.x = Mathf.SmoothStep( startPosition.x, targetPosition.x, time );
+			currentPosition.y = Mathf.SmoothStep( startPosition.y, targetPosition.y, time );
+
+			transform.position = currentPosition;
 		}
 
 		Offset = targetOffset;

@@ -37,6 +37,8 @@ public class Pile : MonoBehaviour
     /// </summary>
     public void OrganizeStack()
     {
+        Cards.RemoveAll(item => item == null);
+
         for(int i = 0; i < Cards.Count; i++)
         {
             if(Cards[i].transform.parent != this.transform)
@@ -45,8 +47,6 @@ public class Pile : MonoBehaviour
                 i--;
             }
         }
-
-        Cards.RemoveAll(item => item == null);
 
         if(Cards.Count > 0 && Cards[0] != null)
         {

@@ -51,7 +51,7 @@ public class Lerper : MonoBehaviour
         switch (Style)
         {
             case LerpStyle.EaseIn:
-                t = Mathf.Cos(t * Mathf.PI * 0.5f);
+                t = 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
                 break;
             case LerpStyle.EaseOut:
                 t = Mathf.Sin(t * Mathf.PI * 0.5f);
