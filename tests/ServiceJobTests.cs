@@ -101,6 +101,11 @@ public class ServiceJobTests : GameTest
     public void BoostBestGoesToItsOwnBoard()
     {
         FreshPlayGames();
+        // A saved Brave best above the Boost game's points.
+        StartMenu();
+        StatManager.Instance.BestScore = 1000;
+        SaveLoadManager.Save(0);
+        Engine.Reset();
         StartMenu();
         CurrencyManager.Instance.Mode2Unlocked = true;
         CurrencyManager.Instance.Coins = 10;
@@ -119,8 +124,6 @@ public class ServiceJobTests : GameTest
     {
         FreshPlayGames();
         Social.Active = null;
-        // Game Center knows the game's achievements; the stand-in knows those reported, so this one is made known first.
-        Social.ReportProgress("play_1_game", 0, null);
         GameObject ios = new GameObject("iOSPlatform");
         ios.SetActive(false);
         ios.AddComponent<iOSPlatform>();

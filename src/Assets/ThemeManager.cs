@@ -126,10 +126,10 @@ public class ThemeManager:MonoBehaviour
 		if(Background == null)
 		{
 			Background = GameObject.Find("Background");
-			_animatedPattern = Background.GetComponentInChildren<AnimatedTexture>();
 			
 		}
 		if(Background){
+			_animatedPattern = Background.GetComponentInChildren<AnimatedTexture>();
 			Background.transform.Find("Pattern").gameObject.SetActive(false);
 			Instance.Portrait = Resources.Load<Texture>("Portraits/Giant_Tree_BG_flat"); 
 			Background.transform.Find("Portrait").Find("Surface").GetComponent<Renderer>().material.mainTexture = Instance.Portrait;

@@ -35,10 +35,7 @@ public static class MenuScene
         theme.MainMenuButtons = new Button[33];
         theme.GameSceneButtons = new Button[13];
 
-        GameControl control = new GameObject("GameControl").AddComponent<GameControl>();
-        control.boostOption1Active = false;
-        control.boostOption2Active = false;
-        control.boostOption3Active = false;
+        new GameObject("GameControl", typeof(GameControl));
         new GameObject("CurrencyManager").AddComponent<CurrencyManager>().TotalUnlockables = GameAssets.Themes.Count;
         new GameObject("StatManager", typeof(StatManager));
         new GameObject("SoundEffectsController", typeof(AudioSource)).AddComponent<SoundEffectsController>().SfxClips = GameAssets.SoundClips;

@@ -182,7 +182,7 @@ public static class SaveLoadManager
     }
 
     public static GameSaveInfo LoadGameSaveInfo(int slotIndex) {
-        FileStream fileStream = GetFileStream(slotIndex);
+        using FileStream fileStream = GetFileStream(slotIndex);
         BinaryReader reader = new BinaryReader(fileStream);
         Int16 saveFileVersion = reader.ReadInt16();
         GameSaveInfo ssi = LoadGameSaveInfo( reader, saveFileVersion );

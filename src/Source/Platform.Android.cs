@@ -100,9 +100,10 @@ public class AndroidPlatform : Platform
         if( newScore > Score )
         {
             Score = newScore;
-
-            UploadLeaderboardScore();
         }
+
+        // Each mode has its own leaderboard, and newScore is the best of the mode played
+        UploadLeaderboardScore(newScore);
     }
     
     override public void ShowLeaderboards()
@@ -111,7 +112,7 @@ public class AndroidPlatform : Platform
         _pgPlatform.ShowLeaderboardUI();
     }
 
-    protected bool UploadLeaderboardScore()
+    protected bool UploadLeaderboardScore(int score)
     {
         // string name of the leaderboard to save score to
         string leaderboard_id = "LEADERBOARD_ID_DEFAULT";
@@ -121,7 +122,7 @@ public class AndroidPlatform : Platform
 			leaderboard_id = "LEADERBOARD_ID_CLASSIC";
 		}
 
-        Social.ReportScore (Score, leaderboard_id, (bool success) =>
+        Social.ReportScore (score, leaderboard_id, (bool success) =>
         {
             Debug.Log(success ? "Reported score successfully" : "Failed to report score");
         });

@@ -49,7 +49,7 @@ public class MusicManager : MonoBehaviour
     {
         if (!_initialized)
         {
-            Volume = SettingsMenu.SfxVolume > DefaultVolume ? DefaultVolume : SettingsMenu.SfxVolume;
+            Volume = SettingsMenu.MusicVolume > DefaultVolume ? DefaultVolume : SettingsMenu.MusicVolume;
         }
         _initialized = true;
     }
@@ -82,6 +82,7 @@ public class MusicManager : MonoBehaviour
     {
         if (_initialized && GetVolume() > 0 && PlayerPrefs.GetFloat("Music Volume", DefaultVolume) > 0)
         {
+            StopAllCoroutines();
             StartCoroutine(FadeAudio(fadeTime / 2, Fade.Out));
         }
     }

@@ -64,6 +64,7 @@ public class AdManager : MonoBehaviour
         {
             Destroy(this);
             Debug.LogWarning("A redundant AdManager has been found and destroyed.");
+            return;
         }
 
         _adTimer = AdWaitTime;
@@ -468,6 +469,11 @@ public class AdManager : MonoBehaviour
     void RewardedVideoAdClosedEvent()
     {
         Debug.Log("RewardedVideoAdClosedEvent");
+
+        if (GameManager.Instance)
+        {
+            GameManager.Instance.State = _preAdState;
+        }
     }
     //Invoked when there is a change in the ad availability status.
     //@param - available - value will change to true when rewarded videos are available. 
@@ -515,6 +521,11 @@ public class AdManager : MonoBehaviour
     {
         Debug.Log("Error for rewarded video");
         Debug.Log(error.ToString());
+
+        if (GameManager.Instance)
+        {
+            GameManager.Instance.State = _preAdState;
+        }
     }
 
     #endregion

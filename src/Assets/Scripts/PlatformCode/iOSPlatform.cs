@@ -7,6 +7,13 @@ public class iOSPlatform : Platform
 {
     private bool m_authenticated;
 
+    // The Game Center achievement IDs, in the order of Platform.Achievement
+    private static readonly string[] GameCenterAchievementIDs = {
+        "clear_8_stacks", "5_clears", "run_the_stack",
+        "score_50_points", "score_100_points", "score_200_points", "score_300_points", "score_400_points", "score_500_points", "score_600_points",
+        "play_1_game", "play_80_games", "win_a_prize", "win_5_prizes", "scout_an_ace", "roll_the_dice", "demon", "play_new_mode"
+    };
+
     public iOSPlatform()
     {
     }
@@ -86,8 +93,9 @@ public class iOSPlatform : Platform
         if (newScore > Score)
         {
             Score = newScore;
-            UploadLeaderboardScore();
         }
+        // Each mode has its own leaderboard, and newScore is the best of the mode played
+        UploadLeaderboardScore(newScore);
     }
 
     public override void ShowLeaderboards()
@@ -96,7 +104,7 @@ public class iOSPlatform : Platform
         Social.ShowLeaderboardUI();
     }
 
-	protected bool UploadLeaderboardScore()
+	protected bool UploadLeaderboardScore(int score)
     {
         string lbKey = "highscoremode1";
 
@@ -108,7 +116,7 @@ public class iOSPlatform : Platform
         {
             lbKey = "highscoremode3";
         }
-        Social.ReportScore(Score, lbKey, (bool success) => {
+        Social.ReportScore(score, lbKey, (bool success) => {
             Debug.Log(success ? "Reported score successfully" : "Failed to report score");
         });
         return true;
@@ -175,7 +183,7 @@ public class iOSPlatform : Platform
         if (achievement != null)
         {
             achievement.m_bAchieved = true;
-            GKAchievementReporter.ReportAchievement(achievement.m_strName, 100.0f, true);
+            GKAchievementReporter.ReportAchievement(GameCenterAchievementIDs[(int)achievement.m_eAchievementID], 100.0f, true);
         }
         else
         {

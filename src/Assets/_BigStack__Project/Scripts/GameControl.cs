@@ -237,9 +237,9 @@ public class GameControl : MonoBehaviour
 		}
 	}
 
-    public bool boostOption1Active = true;
-    public bool boostOption2Active = true;
-    public bool boostOption3Active = true;
+    public bool boostOption1Active = false;
+    public bool boostOption2Active = false;
+    public bool boostOption3Active = false;
 
     public void InitializeBoostButtons(GameObject[] BoostButtons)
     {

@@ -67,7 +67,8 @@ public class GameManager : MonoBehaviour
     private bool _scoutedAce;
     private bool _scoutedDemon;
 
-    // The board counts these here only; each change is handed on to the stats (saved) and the platform (achievements).
+    // The board counts these here; each change is handed on to the platform (achievements), and the dice and scouting
+    // to the stats (saved) too. The board raises the stats' games and clears itself.
     public int TotalGamesCompleted
     {
         get { return _totalGamesCompleted; }

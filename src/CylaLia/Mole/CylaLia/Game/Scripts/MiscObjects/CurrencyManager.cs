@@ -238,7 +238,7 @@ public class CurrencyManager : MonoBehaviour {
 		
 		string str = I2.Loc.ScriptLocalization.Get("Coins In:") + "\n" ;
 		
-		if(timeLeft > 60){
+		if(timeLeft >= 60){
 			
 			str += string.Empty + (int)System.Math.Floor(hoursLeft) + " h ";
 			
