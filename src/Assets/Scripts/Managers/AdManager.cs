@@ -47,9 +47,9 @@ public class AdManager : MonoBehaviour
         Debug.Log(SystemInfo.deviceModel + " Name: " + SystemInfo.deviceName + " Type: " + SystemInfo.deviceType + " OS: " + SystemInfo.operatingSystem + " OSFamily: " + SystemInfo.operatingSystemFamily);
         Debug.Log(SystemInfo.deviceModel.ToString().Split(new string[] { " " }, StringSplitOptions.None)[0].ToLower());
 
-        string[] separteNameByDash = SystemInfo.deviceModel.ToString().Split(new string[] { " " }, StringSplitOptions.None);
+        string[] separateNameBySpace = SystemInfo.deviceModel.ToString().Split(new string[] { " " }, StringSplitOptions.None);
 
-        if (separteNameByDash[0].ToLower() == "amazon")
+        if (separateNameBySpace[0].ToLower() == "amazon")
         {
             AllowAds = false;
         }

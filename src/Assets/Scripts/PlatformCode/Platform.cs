@@ -220,126 +220,126 @@ public abstract class Platform : MonoBehaviour {
     
     public virtual void CheckAchievementConditions()
     {
-        foreach (Achievement_t ass in m_Achievements)
+        foreach (Achievement_t achievement in m_Achievements)
         {
-            if (ass.m_bAchieved)
+            if (achievement.m_bAchieved)
             {
                 continue;
             }
-            switch (ass.m_eAchievementID)
+            switch (achievement.m_eAchievementID)
             {
             case Achievement.ACH_CLEAR_8_STACKS:
                 if (Clears >= 1)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_5_VICTORIES:
                 if (Clears >= 5)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_PERFECT_LAST_STACK:
                 if (RunLength >= 8)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_SCORE_TIER_1:
                 if (Score >= 50)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_SCORE_TIER_2: 
                 if (Score >= 100)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_SCORE_TIER_3:
                 if (Score >= 200)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_SCORE_TIER_4:
                 if (Score >= 300)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_SCORE_TIER_5:
                 if (Score >= 400)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_SCORE_TIER_6:
                 if (Score >= 500)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_SCORE_TIER_7:
                 if (Score >= 600)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
 
             case Achievement.ACH_PLAY_1_GAME:
                 if (GamesPlayed >= 1)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
 
             case Achievement.ACH_PLAY_80_GAMES:
                 if (GamesPlayed >= 80)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
 
             case Achievement.ACH_PRIZE_MACHINE:
                 if (CurrencyManager.Instance && CurrencyManager.Instance.CalculateUnlockedThemes() >= 1)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
 
             case Achievement.ACH_PRIZE_MACHINE_5:
                 if (CurrencyManager.Instance && CurrencyManager.Instance.CalculateUnlockedThemes() >= 5)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
 
             case Achievement.ACH_SCOUT_ACE:
                 if (ScoutedAce)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
 
             case Achievement.ACH_ROLL_THE_DICE:
                 if (DiceRolled >= 1)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_SCOUT_A_DEMON:
                 if (ScoutedDemon)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             case Achievement.ACH_PLAY_OTHER_MODE:
                 if (ModesPlayed >= 2)
                 {
-                    UnlockAchievement(ass.m_eAchievementID);
+                    UnlockAchievement(achievement.m_eAchievementID);
                 }
                 break;
             }

@@ -17,10 +17,10 @@ public static class LootFactory
 
         // Store cached versions of each bonus type.
         _statBonuses = new Dictionary<StatBonusType, StatBonus>();
-        Loot[] looty = Resources.LoadAll<Loot>("Loot");
-        for (int i = 0; i < looty.Length; ++i)
+        Loot[] allLoot = Resources.LoadAll<Loot>("Loot");
+        for (int i = 0; i < allLoot.Length; ++i)
         {
-            StatBonus bonus = looty[i] as StatBonus;
+            StatBonus bonus = allLoot[i] as StatBonus;
             if (bonus != null && !_statBonuses.ContainsKey(bonus.Type))
             {
                 _statBonuses.Add(bonus.Type, bonus);
