@@ -124,7 +124,7 @@ public class FlipCard : MonoBehaviour
 	public void Awake()
 	{
 
-		if ((float)Screen.width / (float)Screen.height == (float)3 / (float)4)
+		if ((float)Screen.width / (float)Screen.height == 3f / 4f)
         {
 			GetComponent<RectTransform>().sizeDelta = new Vector2(350, 400);
         }
