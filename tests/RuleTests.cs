@@ -6,7 +6,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: scoring, compare, pile bonuses, decks, game end, coins and prizes, ads, achievements, save.</summary>
+/// <summary>The rules the game rests on: scoring, compare, pile bonuses, decks, game end, coins and prizes, ads, achievements, save.</summary>
 public class RuleTests : GameTest
 {
     private GameArbiter Board(int chain, int held, int run, int bonus)

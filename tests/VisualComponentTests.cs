@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 20: each visual component does its effect on the object it is on, driven by the frames.</summary>
+/// <summary>Each visual component does its effect on the object it is on, driven by the frames.</summary>
 public class VisualComponentTests : GameTest
 {
     private static GameObject Node(params System.Type[] components)

@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 11, 15, 16, 18 and 19: save and load, achievements and leaderboards, ads, loot and callouts, tooltips.</summary>
-public class ServiceJobTests : GameTest
+/// <summary>Save and load, achievements and leaderboards, ads, loot and callouts, tooltips.</summary>
+public class ServiceTests : GameTest
 {
     private GameArbiter PlayToEnd(GameArbiter board)
     {

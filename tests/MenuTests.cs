@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1, 5, 6, 9, 10, 12, 13, 14: the Menu driven through the player's commands.</summary>
-public class MenuJobTests : GameTest
+/// <summary>The Menu driven through the player's commands: the start, the Boost and Jumbo Deck modes, how to play and credits, settings, coin gifts, the prize machine and themes.</summary>
+public class MenuTests : GameTest
 {
     private static T Get<T>(string path) where T : Component
     {

@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 2, 3, 4, 7, 8, 17: a game played through the player's commands.</summary>
-public class GameJobTests : GameTest
+/// <summary>A game played through the player's commands: turns, piles finished and the end of a game, the die, the tutorial, pause, sound and music.</summary>
+public class GamePlayTests : GameTest
 {
     private static GameManager.GameState State => GameManager.Instance.State;
 
